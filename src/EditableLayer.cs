@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/**
+ * O LAYER EDITÁVEL = 0
+ * O LAYER BG = 1
+ * O LAYER DE HOVERS = 2 
+ */
+public class EditableLayer : MonoBehaviour 
+{
+	public int i;
+	// Use this for initialization
+	void Start ()
+	{
+	}
+
+	// Update is called once per frame
+	void Update () 
+	{
+	}
+
+	void OnEnable () 
+	{
+		EditableLayers.add (this);
+	}
+	void OnDisable() 
+	{
+		EditableLayers.remove (this);
+	}
+}

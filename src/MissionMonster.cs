@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MissionMonster : MonoBehaviour
+{
+
+    public GameObject quantity;
+    public GameObject check;
+    public Text quantityText;
+    public Image image;
+
+
+    // Use this for initialization
+    void Start()
+    {
+       
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+    /// <summary>
+    /// Shows how many of this creature are still needed; at zero or below the count hides and the
+    /// check mark shows.
+    /// </summary>
+    public void set(MissionMonsterAttr attr)
+    {
+        image.sprite = MonsterAttrs.get(attr.name).sprite;
+
+        // Required minus caught, e.g. 5 required and 3 caught leaves 2.
+        int q = attr.quantity - MonsterAttrs.get(attr.name).quantity;
+
+        check.SetActive(q <= 0);
+        quantity.SetActive(q > 0);
+
+        quantityText.text = q.ToString();
+
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class MonsterMenuManager : MonoBehaviour {
+
+	void OnEnable () {
+		if (!MultiplayerSocial.instance.isView ()) {
+			SecurePrefs.instance.disableUpload ();
+			// Each hint is shown at most once. Each check rolls 8 or 9 out of 0..9, a 20% chance,
+			// and the second hint is tried only when the first one isn't shown.
+			if (Random.Range(0,10) > 7 && Stars.instance.rank >= 4 && SecurePrefs.instance.getInt("MonstersMenuHint") == 0) {
+				SecurePrefs.instance.set ("MonstersMenuHint", 1);
+				MsgGoManager.show (TextLang.get ("monster_menu_hint"), 3, 2, 0);
+			} else if (Random.Range(0,10) > 7 && Stars.instance.rank >= 3 &&  SecurePrefs.instance.getInt("MonstersMenuHint2") == 0) {
+				SecurePrefs.instance.set ("MonstersMenuHint2", 1);
+				MsgGoManager.show (TextLang.get ("monster_menu_hint2"), 3, 2, 0.31f);
+			}
+			SecurePrefs.instance.enableUpload ();
+		}
+	}
+}

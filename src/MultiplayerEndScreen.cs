@@ -1,0 +1,56 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class MultiplayerEndScreen : MonoBehaviour
+{
+    public GameObject win;
+    public GameObject lose;
+    public GameObject draw;
+    public GameObject totalView;
+    public Text youScoreText;
+    public Text opponentScoreText;
+    public Text totalText;
+
+
+    /// <summary>
+    /// Scores are read each time the screen is enabled, so it must be enabled after the match ends.
+    /// </summary>
+    void OnEnable()
+    {
+        youScoreText.text = MultiplayerBattleManager.instance.youScore.ToString();
+        opponentScoreText.text = MultiplayerBattleManager.instance.opponentScore.ToString();
+    }
+
+    public void showWin(int total)
+    {
+        gameObject.SetActive(true);
+        win.SetActive(true);
+        totalView.SetActive(true);
+        totalText.text = total.ToString();
+    }
+
+    public void showLose()
+    {
+        gameObject.SetActive(true);
+        lose.SetActive(true);
+    }
+
+    public void showDraw()
+    {
+        gameObject.SetActive(true);
+        draw.SetActive(true);
+    }
+
+    /// <summary>
+    /// Clears all result panels on close so the next show enables only the one it needs.
+    /// </summary>
+    public void OnDisable()
+    {
+        win.SetActive(false);
+        lose.SetActive(false);
+        draw.SetActive(false);
+        totalView.SetActive(false);
+    }
+
+
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ObjectGenerator : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

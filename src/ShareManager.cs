@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShareManager : MonoBehaviour {
+
+    private static ShareManager s;
+
+    public InputField text;
+
+    /// <summary>
+    /// Always true.
+    /// </summary>
+    public static bool SystemLoaded() {
+        return true;
+
+    }
+}

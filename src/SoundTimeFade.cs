@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Fades its SoundFade in inside the t0..t1 window and out outside it, wrapping past midnight when
+/// t1 &lt; t0.
+/// </summary>
+public class SoundTimeFade : MonoBehaviour
+{
+    public float t0,t1;
+    SoundFade s;
+
+	// Use this for initialization
+	void Start () 
+	{
+        s = GetComponent<SoundFade>();
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+        float time = TimeSystem.getTime();
+        if (t1 < t0)
+        {
+            if (time > t0 || time < t1)
+                s.Play();
+            else
+                s.Stop();
+        }
+        else
+        {
+            if (time > t0 && time < t1)
+                s.Play();
+            else
+                s.Stop();
+        }
+	}
+}

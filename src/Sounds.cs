@@ -1,0 +1,55 @@
+using UnityEngine;
+using UnityEngine.Audio;
+
+public class Sounds : MonoBehaviour {
+
+    private static Sounds s;
+
+    public AudioMixer musicMixer;
+
+    public AudioSource Button;
+    public AudioSource BuySellSucess;
+    public AudioSource BuySellFailed;
+
+    private float nightVolume;
+    private bool isMusic;
+
+	void Awake() {
+        s = this;
+    }
+
+    void Start()
+    {
+        isMusic = SecurePrefs.instance.getInt("Music", 1) == 1;
+        musicMixer.SetFloat("Volume", isMusic ? 0 : -80);
+    }
+
+    public static void PlayButton()
+    {
+        s.Button.Play();
+    }
+
+    public static void PlayBuySellSucess()
+    {
+        s.BuySellSucess.Play();
+    }
+
+    public static void PlayBuySellFailed()
+    {
+        s.BuySellFailed.Play();
+    }
+
+    public static void setMusic(bool m)
+    {
+        s.isMusic = m;
+        SecurePrefs.instance.set("Music", m ? 1 : 0);
+        s.musicMixer.SetFloat("Volume", s.isMusic ? 0 : -80);
+        Analytics.LogEvent("Music", m ? "on" : "off", 0);
+    }
+
+    public static bool getMusic()
+    {
+        return s.isMusic;
+    }
+
+}
