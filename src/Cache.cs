@@ -12,6 +12,10 @@ public class PlayerInfo
     public int version;
 }
 
+/// <summary>
+/// One saved search result set in MultiplayerSocial; key is the lowercased search text, and the
+/// list holds at most 30 players.
+/// </summary>
 public class CacheItem
 {
     public string key;

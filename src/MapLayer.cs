@@ -115,19 +115,33 @@ public abstract class MapLayer : MonoBehaviour
 		return true;
 	}
 
-	public abstract bool validObject(TileObject o, int i , int j,  int rotation);
+	public abstract bool validObject(TileObject o, int i , int j,  int rotation = 0);
 
 	public abstract bool validObject(TileObject o);
 
-	public abstract bool objectInside(TileObject o, int i , int j,  int rotation);
+	public abstract bool objectInside(TileObject o, int i , int j,  int rotation = 0);
 
 	public abstract bool objectInside (TileObject o);
 
 	public abstract void removeObject(TileObject o);
 
-	public abstract void placeObject(TileObject o, int i , int j,  int r);
+	public abstract void placeObject(TileObject o, int i , int j,  int r = 0);
 
 	public abstract void moveObject(TileObject o, int i , int j);
 
 	public abstract void rotateObject(TileObject o);
+
+	/// <summary>
+	/// Each placed object once.
+	/// </summary>
+	public virtual System.Collections.Generic.List<TileObject> getObjects()
+	{
+		var objects = new System.Collections.Generic.List<TileObject>();
+		foreach (TileObject o in this.map)
+		{
+			if (o != null && !objects.Contains(o))
+				objects.Add(o);
+		}
+		return objects;
+	}
 }

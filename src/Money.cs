@@ -182,7 +182,7 @@ public class Money : SaveLoad
         return Mathf.CeilToInt(v / 250) * 250;
     }
 
-    public static void add(int total, Transform t)
+    public static void add(int total, Transform t = null)
     {
         // An add that would pass max is dropped whole, with no animation or event.
         if (m.money + total > m.max)

@@ -28,7 +28,7 @@ public class MoneyView : MonoBehaviour
     /// Takes the price from normal or premium money; on shortage shows a message and returns false
     /// with nothing removed.
     /// </summary>
-    public static bool buy(bool special, int value, Transform t, string name)
+    public static bool buy(bool special, int value, Transform t = null, string name = null)
     {
         if (!special)
         {

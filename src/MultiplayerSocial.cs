@@ -7,15 +7,6 @@ using Firebase.Auth;
 using Firebase.Database;
 using Firebase.Storage;
 
-/// <summary>
-/// One saved search result set in MultiplayerSocial; key is the lowercased search text, and the
-/// list holds at most 30 players.
-/// </summary>
-public class CacheItem{
-    public string key;
-    public DateTime date;
-    public List<PlayerInfo> data;
-}
 
 /// <summary>
 /// Handles anonymous sign-in, nickname setup, cloud backup of settings and maps, and read-only

@@ -203,7 +203,7 @@ public class TileMapLayer : MapLayer {
 		return objectInside(o, o.i, o.j, o.rotation);
 	}
 
-	public List<TileObject> getObjects () {
+	public override List<TileObject> getObjects () {
 		return objects;
 	}
 

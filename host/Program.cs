@@ -1,0 +1,100 @@
+// The start: registers the scenes, loads the first one and runs frames, reading a player's taps as
+// commands from standard input (see README).
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    const float frame = 1 / 30f;
+
+    public static void Main(string[] args)
+    {
+        Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+        Start();
+        string line;
+        while (!Player.quitting && (line = Console.ReadLine()) != null)
+        {
+            if (line.Trim() == "quit")
+                break;
+            Run(line);
+        }
+        if (!Player.quitting)
+            Player.Run(0, frame, () => Application.Quit());
+    }
+
+    /// <summary>
+    /// Registers the scenes and loads the first one, a GameObject with StartGame, which loads "Game".
+    /// </summary>
+    public static void Start()
+    {
+        SceneManager.register("Start", () => new GameObject("StartGame").AddComponent<StartGame>());
+        SceneManager.register("Game", GameScene.build);
+        SceneManager.LoadScene("Start");
+        Player.Run(1, frame);
+    }
+
+    /// <summary>
+    /// One command: send, drag, click, key, type, wait or show.
+    /// </summary>
+    public static void Run(string line)
+    {
+        string[] a = line.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+        if (a.Length == 0)
+            return;
+        GameObject o = a.Length > 1 ? GameObject.Find(a[1]) : null;
+        switch (a[0])
+        {
+            case "send":
+                Player.Run(0, frame, () => { if (a.Length > 3) o.SendMessage(a[2], a[3]); else o.SendMessage(a[2]); });
+                break;
+            case "drag":
+                Vector2 from = new Vector2(F(a, 2), F(a, 3)), to = new Vector2(F(a, 4), F(a, 5));
+                Player.Run(0, frame, () => Pointer<IBeginDragHandler>(o, from, Vector2.zero, (h, e) => h.OnBeginDrag(e)));
+                Player.Run(0, frame, () => Pointer<IDragHandler>(o, to, to - from, (h, e) => h.OnDrag(e)));
+                Player.Run(0, frame, () => Pointer<IEndDragHandler>(o, to, Vector2.zero, (h, e) => h.OnEndDrag(e)));
+                break;
+            case "click":
+                Vector2 at = new Vector2(F(a, 2), F(a, 3));
+                Player.Run(0, frame, () => Pointer<IPointerClickHandler>(o, at, Vector2.zero, (h, e) => h.OnPointerClick(e)));
+                break;
+            case "key":
+                Input.press(a[1]);
+                Player.Run(0, frame);
+                break;
+            case "type":
+                Player.Run(0, frame, () => o.GetComponent<InputField>().text = a.Length > 2 ? line.Trim().Split(' ', 3)[2] : "");
+                break;
+            case "wait":
+                Player.Run(float.Parse(a[1], CultureInfo.InvariantCulture), frame);
+                break;
+            case "show":
+                foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
+                    if (t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text))
+                        Console.WriteLine("[" + t.name + "] " + t.text);
+                break;
+            default:
+                Console.WriteLine("unknown command: " + a[0]);
+                break;
+        }
+        Player.Run(0, frame);
+    }
+
+    static float F(string[] a, int i)
+    {
+        string[] all = string.Join(" ", a, 2, a.Length - 2).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        return float.Parse(all[i - 2], CultureInfo.InvariantCulture);
+    }
+
+    static void Pointer<T>(GameObject o, Vector2 position, Vector2 delta, Action<T, PointerEventData> send)
+    {
+        PointerEventData e = new PointerEventData(EventSystem.current) { position = position, delta = delta };
+        foreach (T h in o.GetComponents<T>())
+            send(h, e);
+    }
+}
