@@ -11,9 +11,14 @@ using UnityEngine.UI;
 /// wired, then activated in the order their Awake calls need (Globals and SecurePrefs first). Art is
 /// blank: every sprite is a plain opaque square.
 /// </summary>
-public static class GameScene {
+public static partial class GameScene {
 	static GameObject canvas;
 	static GameObject menuManager;
+	static MenuManager menus;
+	static Globals globals;
+	static DataProcess data;
+	static CastleAttrs castleAttrs;
+	static MonsterAttrs monsterAttrs;
 	static List<GameObject> roots;
 	static Sprite blank;
 
@@ -22,7 +27,7 @@ public static class GameScene {
 		blank = Sprite.Create (new Texture2D (100, 100), new Rect (0, 0, 100, 100), new Vector2 (0.5f, 0.5f), 100);
 
 		GameObject globalsObj = root ("Globals");
-		Globals globals = globalsObj.AddComponent<Globals> ();
+		globals = globalsObj.AddComponent<Globals> ();
 		SecurePrefs prefs = root ("SecurePrefs").AddComponent<SecurePrefs> ();
 		Values values = root ("Values").AddComponent<Values> ();
 		values.itemValueFactor = 1;
@@ -53,7 +58,7 @@ public static class GameScene {
 		root ("AdsManager").AddComponent<AdsManager> ();
 		root ("ShareManager").AddComponent<ShareManager> ();
 		root ("ImageRequestManager").AddComponent<ImageRequestManager> ();
-		DataProcess data = root ("DataProcess").AddComponent<DataProcess> ();
+		data = root ("DataProcess").AddComponent<DataProcess> ();
 		data.floorsPreNames = new string[0];
 		data.mapsPreNames = new string[0];
 		root ("MapsPersistenceManager").AddComponent<MapsPersistenceManager> ();
@@ -64,8 +69,10 @@ public static class GameScene {
 		// Heads-up: coins, gems, rank.
 		Money money = ui<Money> (canvas, "Money");
 		money.text = text (money.gameObject, "MoneyText", "");
+		money.valuechange = change (money.text, true);
 		PremiumMoney gems = ui<PremiumMoney> (canvas, "PremiumMoney");
 		gems.text = text (gems.gameObject, "PremiumMoneyText", "");
+		gems.valuechange = change (gems.text, false);
 		Stars stars = ui<Stars> (canvas, "Stars");
 		stars.ranks = new Rank[20];
 		for (int i = 0; i < stars.ranks.Length; i++) {
@@ -78,7 +85,7 @@ public static class GameScene {
 		stars.bar.fill = ui<Image> (stars.bar.mask.gameObject, "Fill");
 
 		// Menus, swapped by Transition.
-		MenuManager menus = ui<MenuManager> (canvas, "MenuManager");
+		menus = ui<MenuManager> (canvas, "MenuManager");
 		menuManager = menus.gameObject;
 		menus.transition = transition ();
 		menus.mainScreen = ui<MainScreenManager> (canvas, "MainScreen").gameObject;
@@ -112,10 +119,12 @@ public static class GameScene {
 		nick.name = text (nick.view, "NickName", "");
 		FreeCoinManager free = ui<FreeCoinManager> (canvas, "FreeCoinManager");
 		free.button = button (free.gameObject, "FreeCoinButton", "free_coins", free.gameObject, "press");
+		free.button.SetActive (false);
 		free.interval = 1;
 		free.showDuration = 30;
 		CrossAppManager cross = ui<CrossAppManager> (canvas, "CrossAppManager");
 		cross.button = button (cross.gameObject, "CrossAppButton", "other_app", cross.gameObject, "press");
+		cross.button.SetActive (false);
 		cross.interval = 2;
 		cross.showDuration = 30;
 
@@ -133,12 +142,23 @@ public static class GameScene {
 		tutorial.steps = new Step[] { step ("tutorial_welcome"), step ("tutorial_castle") };
 		button (tutorial.screen, "SkipButton", "skip", tutorial.gameObject, "Yes");
 
-		content (globals);
+		content ();
+		shop ();
+		castle ();
+		hunting ();
+		missions ();
+		trophies ();
+		players ();
+		battle ();
 
 		// Empty references get blank placeholders, then everything wakes in order.
 		foreach (GameObject o in roots) {
 			fill (o);
 		}
+		roots.Remove (canvas);
+		roots.Remove (social.gameObject);
+		roots.Insert (2, social.gameObject);
+		roots.Add (canvas);
 		foreach (GameObject o in roots) {
 			o.SetActive (true);
 		}
@@ -147,7 +167,15 @@ public static class GameScene {
 	/// <summary>
 	/// Castles, items, monsters, maps, weapons and missions of the game.
 	/// </summary>
-	static void content (Globals globals) {
+	static partial void shop ();
+	static partial void castle ();
+	static partial void hunting ();
+	static partial void missions ();
+	static partial void trophies ();
+	static partial void players ();
+	static partial void battle ();
+
+	static void content () {
 		globals._castles = root ("Castles").AddComponent<Castles> ();
 		globals._castles.places = new Transform[] { new GameObject ("CastlePlace").transform, new GameObject ("CastlePlace2").transform };
 		globals._npcs = root ("NPCS").AddComponent<NPCS> ();
@@ -156,16 +184,28 @@ public static class GameScene {
 		globals._weapons.weapons = new Weapon[] { weapon ("Sword", 0, 1, 3, 2, 4) };
 		globals._maps = root ("Maps").AddComponent<Maps> ();
 		globals._maps.mapsAttrs = new MapValues[0];
-		CastleAttrs castles = root ("CastleAttrs").AddComponent<CastleAttrs> ();
-		castles.castlesAttrs = new CastleValues[0];
+		castleAttrs = root ("CastleAttrs").AddComponent<CastleAttrs> ();
+		castleAttrs.castlesAttrs = new CastleValues[0];
 		root ("ItemsAttrs").AddComponent<ItemsAttrs> ();
-		MonsterAttrs monsters = root ("MonsterAttrs").AddComponent<MonsterAttrs> ();
-		monsters.monstersAttrs = new MonsterValues[0];
-		monsters.monsterRarityAttrs = new MonsterRarityAttrs[0];
+		monsterAttrs = root ("MonsterAttrs").AddComponent<MonsterAttrs> ();
+		monsterAttrs.monstersAttrs = new MonsterValues[0];
+		monsterAttrs.monsterRarityAttrs = new MonsterRarityAttrs[0];
 		GameObject empty = prefab ("EmptyTile");
 		empty.AddComponent<ItemValues> ();
 		empty.AddComponent<TileObject> ();
 		Resources.register ("Objects/Objects/EmptyTile", empty);
+	}
+
+	/// <summary>
+	/// The floating +/- amount beside a label, and the label's flash.
+	/// </summary>
+	static ValueChangeAnim change (Text label, bool money) {
+		ValueChangeAnim v = ui<ValueChangeAnim> (label.gameObject, label.name + "Change");
+		v.text = text (v.gameObject, label.name + "Delta", "");
+		v.animText = label;
+		v.endPos = label.transform;
+		v.moneyFormat = money;
+		return v;
 	}
 
 	static Weapon weapon (string name, int rank, int dayMin, int dayMax, int nightMin, int nightMax) {
