@@ -143,8 +143,8 @@ public static partial class GameScene {
 		button (tutorial.screen, "SkipButton", "skip", tutorial.gameObject, "Yes");
 
 		content ();
-		shop ();
 		castle ();
+		shop ();
 		hunting ();
 		missions ();
 		trophies ();
@@ -167,8 +167,8 @@ public static partial class GameScene {
 	/// <summary>
 	/// Castles, items, monsters, maps, weapons and missions of the game.
 	/// </summary>
-	static partial void shop ();
 	static partial void castle ();
+	static partial void shop ();
 	static partial void hunting ();
 	static partial void missions ();
 	static partial void trophies ();
