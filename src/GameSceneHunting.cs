@@ -78,6 +78,8 @@ public static partial class GameScene {
 		screen.huntCabinNames = new string[0];
 		screen.baitsNames = new string[0];
 
+		battleScreen ();
+
 		// Monsters and containers on the map are tapped through Manager's click layer.
 		foreach (GameObject o in roots) {
 			if (o.GetComponent<Manager> () != null) {
@@ -276,6 +278,132 @@ public static partial class GameScene {
 			cabins.map = objects;
 		}
 		Resources.register ("Objects/Maps/" + name, o);
+		return o;
+	}
+
+	/// <summary>
+	/// MonsterCatchManager's battle: the monster and the weapon, two bars, the value between them,
+	/// the rate of each click, power-ups, and the win, lose and record views.
+	/// </summary>
+	static void battleScreen () {
+		MonsterCatchManager c = ui<MonsterCatchManager> (canvas, "MonsterCatchManager");
+		GameObject s = ui<Image> (c.gameObject, "BattleScreen").gameObject;
+		s.SetActive (false);
+		c.screen = s;
+		c.startDelay = 1;
+		c.intervalDuration = 1;
+		c.endDuration = 1;
+
+		MonsterView mv = ui<MonsterView> (s, "BattleMonster");
+		mv.nameText = text (mv.gameObject, "BattleMonsterName", "");
+		mv.spriteImage = ui<Image> (mv.gameObject, "BattleMonsterImage");
+		mv.layout = ui<Image> (mv.gameObject, "BattleMonsterLayout");
+		mv.unknowLayout = blank;
+		c.monsterView = mv;
+		c.monsterShake = mv.spriteImage.gameObject.AddComponent<Shake> ();
+		c.monsterSlash = ui<Animator> (mv.gameObject, "Slash");
+		c.monsterHit = ui<Animator> (mv.gameObject, "Hit");
+
+		WeaponView wv = ui<WeaponView> (s, "BattleWeapon");
+		wv.image = ui<Image> (wv.gameObject, "BattleWeaponImage");
+		wv.nameText = text (wv.gameObject, "BattleWeaponName", "");
+		wv.dayText = text (wv.gameObject, "BattleWeaponDay", "");
+		wv.nightText = text (wv.gameObject, "BattleWeaponNight", "");
+		c.weaponView = wv;
+		c.weaponShake = wv.image.gameObject.AddComponent<Shake> ();
+
+		BattleMonsterSize size = ui<BattleMonsterSize> (s, "BattleSize");
+		size.text = text (size.gameObject, "BattleSizeText", "");
+		size.recordColor = Color.yellow;
+		size.normalColor = Color.white;
+		c.battleMonsterSize = size;
+		c.battleMonsterBar = battleBar (s, "MonsterBar");
+		c.battleYouBar = battleBar (s, "YouBar");
+
+		BattleValue v = ui<BattleValue> (s, "BattleValue");
+		v.GetComponent<RectTransform> ().sizeDelta = new Vector2 (300, 20);
+		v.valueText = text (v.gameObject, "BattleValueText", "");
+		v.valueText.gameObject.AddComponent<Animator> ();
+		v.minText = text (v.gameObject, "BattleValueMin", "");
+		v.maxText = text (v.gameObject, "BattleValueMax", "");
+		v.valueView = ui<Image> (v.gameObject, "BattleValueView").gameObject;
+		v.resizeSmooth = 5;
+		v.valueMoveSmooth = 5;
+		c.battleValue = v;
+		c.valueChangeAnim = change (v.valueText, false);
+		c.addPos = v.transform;
+
+		BattleRate rate = ui<BattleRate> (s, "BattleRate");
+		rate.gameObject.AddComponent<Text> ();
+		rate.rates = new Rate[] { battleRate (0.5f, "rate_bad"), battleRate (1f, "rate_weak"), battleRate (1.5f, "rate_good"), battleRate (2f, "rate_great") };
+		c.rate = rate;
+
+		button (s, "BattleClick", "attack", c.gameObject, "click");
+		c.win = ui<Image> (s, "BattleWin").gameObject;
+		text (c.win, "BattleWinText", TextLang.get ("win"));
+		c.loose = ui<Image> (s, "BattleLose").gameObject;
+		text (c.loose, "BattleLoseText", TextLang.get ("lose"));
+		c.record = ui<Image> (s, "BattleRecord").gameObject;
+		text (c.record, "BattleRecordText", TextLang.get ("record"));
+		c.lendMusic = ui<AudioSource> (c.gameObject, "LendMusic").gameObject.AddComponent<SoundFade> ();
+
+		// Power-ups: boost (0), slow (1), exhaust (2).
+		string[] powerups = { "Boost", "Slow", "Exhaust" };
+		for (int i = 0; i < powerups.Length; i++) {
+			GameObject o = item (powerups [i], ItemType.Others, 50);
+			(o.GetComponent<PowerupValues> () ?? o.AddComponent<PowerupValues> ()).type = i;
+			PowerupUseItem p = ui<PowerupUseItem> (s, "Powerup" + powerups [i]);
+			p.name = powerups [i];
+			p.view = p.gameObject;
+			button (p.view, "Powerup" + powerups [i] + "Button", powerups [i], p.gameObject, "use");
+			p.countText = text (p.view, "Powerup" + powerups [i] + "Count", "");
+		}
+	}
+
+	static BattleBar battleBar (GameObject parent, string name) {
+		BattleBar b = ui<BattleBar> (parent, name);
+		b.bar = ui<BarView> (b.gameObject, name + "View");
+		b.bar.mask = ui<RectMask2D> (b.bar.gameObject, name + "Mask");
+		b.bar.fill = ui<Image> (b.bar.mask.gameObject, name + "Fill");
+		b.barValueText = text (b.gameObject, name + "Value", "");
+		b.barValueText.gameObject.AddComponent<Animator> ();
+		b.minText = text (b.gameObject, name + "Min", "");
+		b.maxText = text (b.gameObject, name + "Max", "");
+		b.minSpeedDelay = 0.5f;
+		b.maxSpeedDelay = 1.5f;
+		b.minSpeed = 1;
+		b.maxSpeed = 3;
+		b.resizeSmooth = 5;
+		b.speedSmooth = 5;
+		b.barSizeFactor = 20;
+		return b;
+	}
+
+	static Rate battleRate (float p, string key) {
+		Rate r = new Rate ();
+		r.p = p;
+		r.text = TextLang.get (key);
+		r.sound = new GameObject (key).AddComponent<AudioSource> ();
+		return r;
+	}
+
+	/// <summary>
+	/// An item prefab under Resources "Objects/Objects/NAME", unless the shop registered it.
+	/// </summary>
+	static GameObject item (string name, ItemType type, int value) {
+		GameObject o = Resources.Load ("Objects/Objects/" + name) as GameObject;
+		if (o != null) {
+			return o;
+		}
+		o = prefab (name);
+		ItemValues v = o.AddComponent<ItemValues> ();
+		v.type = type;
+		v.value = value;
+		v.showName = name;
+		v.desc = name;
+		v.sprite = blank;
+		v.rankLimit = new int[0];
+		Resources.register ("Objects/Objects/" + name, o);
 		return o;
 	}
 }
