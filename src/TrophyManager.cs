@@ -118,7 +118,7 @@ public class TrophyManager : SaveLoad{
 
     private void show(int i)
     {
-        if (!trophyActive[i])
+        if (!trophyActive[i] && !trophyScreen.activeSelf)
         {
             trophyScreen.SetActive(true);
 
