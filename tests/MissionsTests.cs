@@ -52,3 +52,39 @@ public class MissionsTests
         Assert.Contains("Wait a little for the next video", Game.Screen());
     }
 }
+
+public class MissionsJobTests
+{
+    static bool Active(string name) => GameObject.Find(name)?.activeInHierarchy ?? false;
+    static void Begin()
+    {
+        Game.Start();
+        Game.FinishTutorial();
+        Game.Do(() => { CastleValues v = CastleAttrs.get("Tower"); v.avalible = true; Globals.castles.set(v.id); });
+    }
+
+    static void Catch(string name, int n, float size = 1) => Game.Do(() => { for (int i = 0; i < n; i++) MonsterAttrs.get(name).add(size); });
+
+    [Fact]
+    public void MonstersMenuShowsCatchesSellsAndDiscovers()
+    {
+        Begin();
+        Catch("Goblin", 4, 1.25f);
+        Game.Wait(1);
+        Assert.True(Active("MonsterFoundView"));
+        Assert.Equal("Goblin", Game.Label("MonsterFoundName"));
+        Assert.Equal("4", Game.Label("NoticeCount"));
+        Game.Send("MenuManager", "goFishsMenu");
+        Game.Wait(1);
+        int value = MonsterAttrs.get("Goblin").value;
+        Assert.Equal("4", Game.Label("MonsterItemGoblinCount"));
+        Assert.Equal("Best size\n1.2m", Game.Label("MonsterItemGoblinSize"));
+        Assert.Equal(Money.getFormated(value * 4), Game.Label("MonsterItemGoblinSellValueText"));
+        Assert.Equal("???", Game.Label("MonsterItemWolfName"));
+        Game.Send("MonsterItemGoblin", "remove");
+        Game.Wait(1);
+        Assert.Equal(12000 + value * 4, Money.get());
+        Assert.False(Active("MonsterItemGoblinSell"));
+        Assert.False(Active("MonsterItemGoblinQuantity"));
+    }
+}
