@@ -87,4 +87,48 @@ public class MissionsJobTests
         Assert.False(Active("MonsterItemGoblinSell"));
         Assert.False(Active("MonsterItemGoblinQuantity"));
     }
+
+    [Fact]
+    public void NpcMissionAcceptCompleteRefuseAndGiveUp()
+    {
+        Begin();
+        Game.Do(() => MenuManager.instance.goMapMenu("Forest"));
+        Game.Wait(2);
+        Game.Send("NPC", "OnClick");
+        Assert.Equal("Monsters in the yard", Game.Label("MissionName"));
+        Assert.Equal("Goblins and frogs keep me awake. Bring me 3 goblins and 2 frogs.", Game.Label("MissionText"));
+        Assert.Equal(new[] { "3", "2" }, Game.Find<DialogNPC>().taskMonstersView.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text));
+        Assert.Equal("250", Game.Label("MissionRewardValue"));
+        Game.Send("Dialog", "accept");
+        Assert.False(Active("MissionView"));
+        Assert.True(NPCS.instance.npcs[0].accept);
+
+        Catch("Goblin", 3);
+        Catch("Frog", 2);
+        Catch("Wolf", 1);
+        Game.Send("NPC", "OnClick");
+        Assert.Equal("Monsters in the yard (In progress)", Game.Label("MissionName"));
+        Assert.True(Active("MissionComplete"));
+        Game.Send("Dialog", "complete");
+        Game.Wait(1);
+        Assert.Equal(12000 + 250, Money.get());
+        Assert.Equal("You earned", Game.Label("RewardText"));
+        Assert.Equal(0, MonsterAttrs.get("Goblin").quantity + MonsterAttrs.get("Frog").quantity);
+        Assert.Equal(1, MonsterAttrs.get("Wolf").quantity);
+
+        Game.Send("RewardScreen", "hide");
+        Game.Send("NPC", "OnClick");
+        Assert.Equal("A huge wolf took my sheep. Catch a wolf bigger than 1.5m.", Game.Label("MissionText"));
+        Assert.True(Active("MissionAccept"));
+        Assert.Equal("5", Game.Label("MissionRewardValue"));
+        Game.Send("Dialog", "refuse");
+        Assert.False(NPCS.instance.npcs[0].accept);
+        Game.Send("NPC", "OnClick");
+        Game.Send("Dialog", "accept");
+        Game.Send("NPC", "OnClick");
+        Assert.True(Active("MissionGiveUp"));
+        Game.Send("Dialog", "giveUp");
+        Assert.False(NPCS.instance.npcs[0].accept);
+        Assert.Equal(1, NPCS.instance.npcs[0].actualMission);
+    }
 }
