@@ -131,4 +131,66 @@ public class MissionsJobTests
         Assert.False(NPCS.instance.npcs[0].accept);
         Assert.Equal(1, NPCS.instance.npcs[0].actualMission);
     }
+
+    [Fact]
+    public void MissionRulesValidScalingSeedsAndRandomMissions()
+    {
+        Begin();
+        NPCS npcs = NPCS.instance;
+        MissionAttrs[] fixedOnes = npcs.npcs[0].missions;
+        Catch("Wolf", 1, 1.4f);
+        Assert.False(npcs.getMission(0).valid());
+        Assert.Equal(250, fixedOnes[0].reward.value);
+        Assert.Equal(5, fixedOnes[1].reward.value);
+        Catch("Wolf", 1, 1.6f);
+        Assert.True(fixedOnes[1].valid());
+        Assert.False(fixedOnes[2].valid());
+        Game.Do(() => SecurePrefs.instance.set("SpecialMonsterColected: Old Troll", 1));
+        Assert.True(fixedOnes[2].valid());
+        fixedOnes[3].missionWeapon = 2;
+        Catch("Bat", 3);
+        Assert.False(fixedOnes[3].valid());
+        fixedOnes[3].missionWeapon = -1;
+        Assert.True(fixedOnes[3].valid());
+
+        // Past the fixed missions: one seed, one mission; completing or refusing draws another.
+        Game.Do(() => { npcs.npcs[0].actualMission = 4; npcs.npcs[0].rngSeed = 42; npcs.npcs[0].hasRngMission = false; });
+        MissionAttrs a = npcs.getMission(0);
+        string Names(MissionAttrs m) => string.Join(",", m.monsters.Select(x => x.name + x.quantity)) + "=" + m.reward.value;
+        Assert.Equal(Names(a), Names(MissionAttrs.generate(42, 600, 1)));
+        Assert.Equal(Money.normalize(a.monsters.Sum(x => x.quantity * MonsterAttrs.getStartValue(x.name))), a.reward.value);
+        Game.Do(() => { foreach (var x in a.monsters) MonsterAttrs.get(x.name).quantity = x.quantity; });
+        Game.Do(() => npcs.process(0));
+        Assert.Equal(4, npcs.npcs[0].actualMission);
+        Assert.NotSame(a, npcs.getMission(0));
+        Assert.All(a.monsters, x => Assert.Equal(0, MonsterAttrs.get(x.name).quantity));
+        int seed = npcs.npcs[0].rngSeed;
+        Game.Do(() => MenuManager.instance.goMapMenu("Forest"));
+        Game.Wait(2);
+        Game.Send("NPC", "OnClick");
+        Assert.Equal("A job for a hunter", Game.Label("MissionName"));
+        Game.Send("Dialog", "refuse");
+        Assert.NotEqual(seed, npcs.npcs[0].rngSeed);
+    }
+
+    [Fact]
+    public void SellingDropsThePriceNoLowerThanHalfAndRaisesAKnownPeer()
+    {
+        Begin();
+        Catch("Frog", 1);
+        Catch("Goblin", 8);
+        Game.Wait(1);
+        Game.Send("MenuManager", "goFishsMenu");
+        Game.Wait(1);
+        Game.Send("MonsterItemGoblin", "remove");
+        Game.Wait(1);
+        Assert.Equal(15, MonsterAttrs.get("Goblin").value);
+        Assert.InRange(MonsterAttrs.get("Frog").value, 31, 60);
+        Game.Send("MonsterSwap", "set", 1);
+        Game.Wait(1);
+        Assert.Equal(Money.getFormated(MonsterAttrs.get("Frog").value), Game.Label("MonsterItemFrogSellValueText"));
+        Game.Wait(60);
+        Assert.All(MonsterAttrs.attrs.monstersAttrs, m => Assert.InRange(m.value / (float)(MonsterAttrs.getRarity(m.rarity).value + m.startValue), 0.49f, 2f));
+        Assert.Contains(MonsterAttrs.attrs.monstersAttrs, m => m.name != "Goblin" && m.name != "Frog" && m.value != MonsterAttrs.getRarity(m.rarity).value + m.startValue);
+    }
 }
