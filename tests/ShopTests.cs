@@ -1,0 +1,146 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>Jobs 4-7: currencies, shop, in-app packs, XP and ranks.</summary>
+public class ShopTests
+{
+    static void Start()
+    {
+        StandardPurchasingModule.paid = false;
+        Game.Start();
+        Game.FinishTutorial();
+    }
+
+    static void OpenShop(int page)
+    {
+        Game.Send("MenuManager", "goDirect", "2," + page + ",1");
+        Game.Wait(1);
+    }
+
+    static AudioSource Sound(string name)
+    {
+        AudioSource s = (AudioSource)typeof(Sounds).GetField(name).GetValue(Game.Find<Sounds>());
+        s.clip = AudioClip.Create(name, 44100, 1, 44100, false);
+        return s;
+    }
+
+    static string Msg() => Game.Label("MsgText");
+
+    [Fact]
+    public void CoinsCountUpWithSeparatorsAndGemsTradeForCoins()
+    {
+        Start();
+        Game.Do(() => Money.add(50000));
+        Assert.NotEqual("62,000", Game.Label("MoneyText"));
+        Game.Wait(6);
+        Assert.Equal("62,000", Game.Label("MoneyText"));
+
+        OpenShop(3);
+        AudioSource failed = Sound("BuySellFailed");
+        Game.Send("Trade", "trade");
+        Assert.True(failed.isPlaying);
+        Assert.Equal(62000, Money.get());
+        Assert.Equal(2, PremiumMoney.get());
+
+        Game.Do(() => PremiumMoney.add(20));
+        Game.Send("Trade", "trade");
+        Game.Wait(6);
+        Assert.Equal("72,000", Game.Label("MoneyText"));
+        Assert.Equal("12", Game.Label("PremiumMoneyText"));
+        Assert.Equal("1,234,567", Money.getFormated(1234567));
+    }
+
+    [Fact]
+    public void PacksShowPricesAndUnpaidPurchaseFails()
+    {
+        Start();
+        object store = typeof(ShopController).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ShopController.instance);
+        ((IStoreController)store).products.WithID("100_gems").metadata.localizedPriceString = "$1.99";
+        OpenShop(3);
+        Assert.Equal("$1.99", Game.Label("Gems100Price"));
+        Assert.Equal("300,000", Game.Label("Coins300000Amount"));
+
+        Game.Send("Gems100", "buy");
+        Game.Wait(0.2f);
+        Assert.StartsWith("Purchase failed", Msg());
+        Assert.Equal(2, PremiumMoney.get());
+        Game.Send("Coins20000", "buy");
+        Game.Wait(0.2f);
+        Assert.Equal(12000, Money.get());
+
+        Game.Send("RestorePurchases", "Press");
+        Assert.Equal("Purchases can't be restored here", Msg());
+    }
+
+    [Fact]
+    public void PaidPackIsAdded()
+    {
+        Start();
+        OpenShop(3);
+        StandardPurchasingModule.paid = true;
+        try
+        {
+            Game.Send("Gems100", "buy");
+            Game.Wait(0.5f);
+        }
+        finally { StandardPurchasingModule.paid = false; }
+        Assert.Equal(102, PremiumMoney.get());
+    }
+
+    [Fact]
+    public void XpRaisesRankWithMessageAndClassViewShowsIt()
+    {
+        Start();
+        // Rank 1 needs 70 XP.
+        Game.Do(() => Stars.instance.addStars(80, "test"));
+        Game.Wait(0.2f);
+        Assert.Equal("Rank up!", Msg());
+        Assert.Equal("2", Game.Label("RankText"));
+        Assert.Equal("10/90", Game.Label("StarsText"));
+        Game.Send("ClassViewManager", "show");
+        Assert.Equal("10", Game.Label("ClassFillText"));
+        Assert.Equal("80", Game.Label("ClassEmptyText"));
+        Assert.Equal("90", Game.Label("ClassMax"));
+    }
+
+    [Fact]
+    public void MoneyBoundsDropOrReset()
+    {
+        Start();
+        Game.Do(() =>
+        {
+            PremiumMoney.add(998);
+            Money.remove(12001, null, "test");
+        });
+        Assert.Equal(2, PremiumMoney.get());
+        Assert.Equal(12000, Money.get());
+        Money m = Game.Find<Money>();
+        m.money = m.max + 1;
+        Assert.Equal(0, m.money);
+        PremiumMoney p = Game.Find<PremiumMoney>();
+        p.money = -1;
+        Assert.Equal(0, p.money);
+        Assert.Equal(0, Money.normalize(0));
+        Assert.Equal(500, Money.normalize(251));
+        Assert.Equal(250, Money.normalize(250));
+    }
+
+    [Fact]
+    public void StarsCarryOverAcrossRanksAndStopAtTheLast()
+    {
+        Start();
+        Stars s = Stars.instance;
+        // Rank 1 needs 70, rank 2 needs 90: 170 XP reaches rank 3 with 10 left.
+        Game.Do(() => s.addStars(170, "test"));
+        Assert.Equal(3, s.rank);
+        Assert.Equal(10, s.stars);
+        Game.Do(() => s.addStars(100000, "test"));
+        Assert.Equal(s.ranks.Length - 1, s.rank);
+        Assert.Equal(s.getRank().maxStars, s.stars);
+        Game.Do(() => s.addStars(5, "test"));
+        Assert.Equal(s.getRank().maxStars, s.stars);
+    }
+}
