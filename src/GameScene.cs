@@ -144,8 +144,8 @@ public static partial class GameScene {
 
 		content ();
 		castle ();
-		shop ();
 		hunting ();
+		shop ();
 		missions ();
 		trophies ();
 		players ();

@@ -9,12 +9,23 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class GameScene {
 	static partial void shop () {
+		// A gem is worth 1000 coins; XP is 10 a gem's worth.
+		canvas.GetComponentInChildren<Money> (true).moneyPerCoin = 1000;
+		canvas.GetComponentInChildren<Stars> (true).starCoins = 1;
+		// Rank rules of the items: the statue is limited to the rank's number, the stove needs rank 2.
+		ItemValues statue = Resources.Load<ItemValues> ("Objects/Objects/GoldenStatue");
+		statue.rankLimit = new int[20];
+		for (int i = 0; i < statue.rankLimit.Length; i++) {
+			statue.rankLimit [i] = i;
+		}
+		Resources.Load<ItemValues> ("Objects/Objects/Stove").minRank = 2;
+
 		// Castles page.
 		List<string> castles = new List<string> ();
 		foreach (CastleValues c in castleAttrs.castlesAttrs) {
 			castles.Add (c.name);
 		}
-		generator (0, castleEntry (), castles.ToArray (), "castles");
+		shopList (0, shopCastle (), castles.ToArray (), "castles");
 
 		// Items page: every item prefab but the empty tile.
 		List<string> items = new List<string> ();
@@ -23,10 +34,10 @@ public static partial class GameScene {
 				items.Add (o.name);
 			}
 		}
-		generator (1, itemEntry (), items.ToArray (), "items");
+		shopList (1, shopItem (), items.ToArray (), "items");
 
 		// Weapons page.
-		GameObject weaponsPage = page (2);
+		GameObject weaponsPage = shopPage (2);
 		for (int i = 0; i < globals._weapons.weapons.Length; i++) {
 			WeaponItem w = ui<WeaponItem> (weaponsPage, "WeaponItem" + i);
 			w.weapon = i;
@@ -35,20 +46,20 @@ public static partial class GameScene {
 			w.weaponView.nameText = text (w.weaponView.gameObject, "WeaponName" + i, "");
 			w.weaponView.dayText = text (w.weaponView.gameObject, "WeaponDay" + i, "");
 			w.weaponView.nightText = text (w.weaponView.gameObject, "WeaponNight" + i, "");
-			w.moneyView = moneyView (w.gameObject, "WeaponPrice" + i);
+			w.moneyView = shopPrice (w.gameObject, "WeaponPrice" + i);
 			w.availableView = text (w.gameObject, "WeaponOwned" + i, TextLang.get ("owned")).gameObject;
 			w.buyButton = button (w.gameObject, "WeaponBuy" + i, "buy", w.gameObject, "buy");
-			locked (w.gameObject);
+			shopLock (w.gameObject);
 		}
 
 		// Gems page: store packs, gems for coins, restore purchases.
-		GameObject gemsPage = page (3);
+		GameObject gemsPage = shopPage (3);
 		int[] gemPacks = { 25, 100, 500, 999 };
 		foreach (int n in gemPacks) {
-			moneyItem (gemsPage, "Gems" + n, n, 1);
+			shopPack (gemsPage, "Gems" + n, n, 1);
 		}
-		moneyItem (gemsPage, "Coins20000", 20000, 0);
-		moneyItem (gemsPage, "Coins300000", 300000, 0);
+		shopPack (gemsPage, "Coins20000", 20000, 0);
+		shopPack (gemsPage, "Coins300000", 300000, 0);
 		TradeItem trade = ui<TradeItem> (gemsPage, "Trade");
 		trade.value = 10;
 		trade.coinsText = text (trade.gameObject, "TradeGems", "");
@@ -65,9 +76,9 @@ public static partial class GameScene {
 		view.descriptionText = text (view.screen, "CastleViewDesc", "");
 		view.floorsText = text (view.screen, "CastleViewFloors", "");
 		view.capacityText = text (view.screen, "CastleViewCapacity", "");
-		view.moneyView = moneyView (view.screen, "CastleViewPrice");
-		view.coinsView = moneyView (view.screen, "CastleViewGemsPrice");
-		view.starsView = starsView (view.screen, "CastleViewXp");
+		view.moneyView = shopPrice (view.screen, "CastleViewPrice");
+		view.coinsView = shopPrice (view.screen, "CastleViewGemsPrice");
+		view.starsView = shopXp (view.screen, "CastleViewXp");
 		view.buyView = ui<RectTransform> (view.screen, "CastleViewBuy").gameObject;
 		view.buyMoneyView = button (view.buyView, "CastleViewBuyCoins", "buy", view.gameObject, "buyWithMoney");
 		view.buyCoinsView = button (view.buyView, "CastleViewBuyGems", "buy", view.gameObject, "buyWithCoins");
@@ -97,7 +108,7 @@ public static partial class GameScene {
 			MapLock mapLock = ui<MapLock> (menus.worldMenu, "Map" + m.name);
 			mapLock.mapName = m.name;
 			button (mapLock.gameObject, "Go" + m.name, m.name, mapLock.gameObject, "go");
-			locked (mapLock.gameObject);
+			shopLock (mapLock.gameObject);
 			GameObject unlock = button (menus.worldMenu, "Unlock" + m.name, "unlock", globals._maps.gameObject, "buy", m.name);
 			text (unlock, "Unlock" + m.name + "Price", Money.getFormated (m.price));
 		}
@@ -106,35 +117,35 @@ public static partial class GameScene {
 	/// <summary>
 	/// An ItemGenerator on a shop page making one entry a name from the template.
 	/// </summary>
-	static void generator (int index, BaseItem template, string[] names, string section) {
-		ItemGenerator gen = page (index).AddComponent<ItemGenerator> ();
+	static void shopList (int index, BaseItem template, string[] names, string section) {
+		ItemGenerator gen = shopPage (index).AddComponent<ItemGenerator> ();
 		gen.itemBase = template;
 		gen.group = gen.transform;
 		gen.names = names;
 		gen.section = section;
 	}
 
-	static GameObject page (int index) {
+	static GameObject shopPage (int index) {
 		return menus.shopSwap.menus [index].GetComponent<ScrollRect> ().content.gameObject;
 	}
 
-	static BaseItem castleEntry () {
+	static BaseItem shopCastle () {
 		GameObject o = prefab ("CastleItem");
 		o.AddComponent<RectTransform> ();
 		CastleItem c = o.AddComponent<CastleItem> ();
 		c.nameText = text (o, "Name", "");
 		c.image = ui<Image> (o, "Image");
-		c.moneyView = moneyView (o, "Price");
-		c.starsView = starsView (o, "Xp");
+		c.moneyView = shopPrice (o, "Price");
+		c.starsView = shopXp (o, "Xp");
 		c.buyView = ui<RectTransform> (o, "Buy").gameObject;
 		c.avalibleView = text (o, "Owned", TextLang.get ("owned")).gameObject;
 		c.floorsText = text (o, "Floors", "");
 		c.limitText = text (o, "Limit", "");
-		locked (o);
+		shopLock (o);
 		return c;
 	}
 
-	static BaseItem itemEntry () {
+	static BaseItem shopItem () {
 		GameObject o = prefab ("Item");
 		o.AddComponent<RectTransform> ();
 		Item i = o.AddComponent<Item> ();
@@ -143,14 +154,14 @@ public static partial class GameScene {
 		i.image = ui<Image> (o, "Image");
 		i.quantityView = ui<RectTransform> (o, "Quantity").gameObject;
 		i.quantityText = text (i.quantityView, "Count", "");
-		i.moneyView = moneyView (o, "Price");
-		i.starsView = starsView (o, "Xp");
+		i.moneyView = shopPrice (o, "Price");
+		i.starsView = shopXp (o, "Xp");
 		i.buyButton = ui<RectTransform> (o, "Buy").gameObject;
-		locked (o);
+		shopLock (o);
 		return i;
 	}
 
-	static void moneyItem (GameObject parent, string name, int coins, int type) {
+	static void shopPack (GameObject parent, string name, int coins, int type) {
 		MoneyItem m = ui<MoneyItem> (parent, name);
 		m.coins = coins;
 		m.type = type;
@@ -164,7 +175,7 @@ public static partial class GameScene {
 		button (m.gameObject, name + "Buy", "buy", m.gameObject, "buy");
 	}
 
-	static MoneyView moneyView (GameObject parent, string name) {
+	static MoneyView shopPrice (GameObject parent, string name) {
 		MoneyView v = ui<MoneyView> (parent, name);
 		v.normalImage = ui<Image> (v.gameObject, "Coin");
 		v.specialImage = ui<Image> (v.gameObject, "Gem");
@@ -172,7 +183,7 @@ public static partial class GameScene {
 		return v;
 	}
 
-	static StarsView starsView (GameObject parent, string name) {
+	static StarsView shopXp (GameObject parent, string name) {
 		StarsView v = ui<StarsView> (parent, name);
 		v.numberText = text (v.gameObject, name + "Text", "");
 		return v;
@@ -181,7 +192,7 @@ public static partial class GameScene {
 	/// <summary>
 	/// The lock shown over an entry below its rank, greying it.
 	/// </summary>
-	static void locked (GameObject o) {
+	static void shopLock (GameObject o) {
 		LockedView l = o.AddComponent<LockedView> ();
 		l.view = ui<Image> (o, "Locked").gameObject;
 		l.rankText = text (l.view, "LockedRank", "");

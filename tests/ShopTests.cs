@@ -27,6 +27,12 @@ public class ShopTests
         return s;
     }
 
+    /// <summary>A tap on a shop entry, named by its castle or item (BaseItem.name).</summary>
+    static void Tap(string entry, string method) =>
+        Game.Do(() => Entry(entry).SendMessage(method));
+
+    static BaseItem Entry(string name) => Object.FindObjectsOfType<BaseItem>().First(b => b.name == name);
+
     static string Msg() => Game.Label("MsgText");
 
     [Fact]
@@ -88,6 +94,7 @@ public class ShopTests
         }
         finally { StandardPurchasingModule.paid = false; }
         Assert.Equal(102, PremiumMoney.get());
+        Assert.Contains("You earned", Game.Screen());
     }
 
     [Fact]
@@ -142,5 +149,99 @@ public class ShopTests
         Assert.Equal(s.getRank().maxStars, s.stars);
         Game.Do(() => s.addStars(5, "test"));
         Assert.Equal(s.getRank().maxStars, s.stars);
+    }
+
+    [Fact]
+    public void BuyCastlesItemsWeaponsAndMaps()
+    {
+        Start();
+        OpenShop(1);
+        Tap("Bed", "add");
+        Assert.Equal(1, ItemsAttrs.get("Bed").count);
+        Assert.Equal(11700, Money.get());
+        Game.Do(() => PremiumMoney.add(20));
+        // The statue's limit is the rank's number; it gives 30 XP.
+        Tap("GoldenStatue", "add");
+        Tap("GoldenStatue", "add");
+        Assert.Equal("You reached the limit for this item at your rank", Msg());
+        Assert.Equal(1, ItemsAttrs.get("GoldenStatue").count);
+        Assert.Equal(19, PremiumMoney.get());
+
+        OpenShop(0);
+        Assert.Contains("3 Floors", Game.Screen());
+        Tap("Tower", "buy");
+        Assert.Equal(6700, Money.get());
+        Assert.True(CastleAttrs.get("Tower").avalible);
+        Assert.Equal(0, Globals.castles.actualCastle[0]);
+        Game.Wait(0.2f);
+        Assert.Equal("2", Game.Label("RankText"));
+        Assert.Equal("10/90", Game.Label("StarsText"));
+
+        Game.Send("CastleViewManager", "show", "Keep");
+        Game.Send("CastleViewManager", "buyWithMoney");
+        Assert.Equal("Not enough coins", Msg());
+        Assert.False(CastleAttrs.get("Keep").avalible);
+        Game.Send("CastleViewManager", "show", "Palace");
+        Game.Send("CastleViewManager", "buyWithCoins");
+        Assert.Equal("Not enough gems", Msg());
+        Assert.Equal(19, PremiumMoney.get());
+        Game.Do(() => Money.add(2300));
+        Game.Send("CastleViewManager", "show", "Keep");
+        Game.Send("CastleViewManager", "buyWithMoney");
+        Assert.True(CastleAttrs.get("Keep").avalible);
+        Assert.Equal(1, Globals.castles.actualCastle[0]);
+        Assert.Equal(3, Stars.instance.rank);
+        Assert.Equal(0, Money.get());
+
+        OpenShop(2);
+        Game.Do(() => PremiumMoney.add(1));
+        Game.Send("WeaponItem2", "buy");
+        Assert.True(Globals.weapons.weapons[2].available);
+        Assert.Equal(2, Globals.weapons.actual);
+        Assert.Equal(0, PremiumMoney.get());
+
+        Game.Send("MenuManager", "goWorldMenu");
+        Game.Wait(1);
+        Game.Do(() => Money.add(1000));
+        Game.Send("Maps", "buy", "Lake");
+        Assert.False(Globals.maps.isLocked("Lake"));
+        Assert.Equal(0, Money.get());
+        Game.Send("MapLake", "go");
+        Game.Wait(1);
+        Assert.True(GameObject.Find("MapMenu").activeInHierarchy);
+    }
+
+    [Fact]
+    public void RankLocksOpenAtTheirRank()
+    {
+        Start();
+        OpenShop(1);
+        GameObject stove = Entry("Stove").gameObject;
+        Assert.True(stove.transform.GetComponentsInChildren<Transform>().Any(t => t.name == "Locked"));
+        Tap("Stove", "add");
+        Assert.Equal("You need a higher rank", Msg());
+        Assert.Equal(0, ItemsAttrs.get("Stove").count);
+        Game.Send("MenuManager", "goWorldMenu");
+        Game.Wait(1);
+        Game.Send("MapLake", "go");
+        Assert.Equal("You need a higher rank", Msg());
+
+        Game.Do(() => Stars.instance.addStars(70, "test"));
+        OpenShop(1);
+        Assert.False(stove.transform.GetComponentsInChildren<Transform>().Any(t => t.name == "Locked"));
+        Tap("Stove", "add");
+        Assert.Equal(1, ItemsAttrs.get("Stove").count);
+    }
+
+    [Fact]
+    public void ShopEntriesSortByPriceGemsLast()
+    {
+        Start();
+        OpenShop(1);
+        var names = Entry("Bed").transform.parent.GetComponentsInChildren<Item>().Select(i => i.name).ToArray();
+        Assert.Equal(new[] { "Plant", "Bed", "Sofa", "Stove", "Bathtub", "RedDragon", "GoldenStatue", "BlueDragon" }, names);
+        OpenShop(0);
+        names = Entry("Tower").transform.parent.GetComponentsInChildren<CastleItem>().Select(i => i.name).ToArray();
+        Assert.Equal(new[] { "Tower", "Keep", "Palace" }, names);
     }
 }
