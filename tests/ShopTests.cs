@@ -111,6 +111,7 @@ public class ShopTests
         Assert.Equal("10", Game.Label("ClassFillText"));
         Assert.Equal("80", Game.Label("ClassEmptyText"));
         Assert.Equal("90", Game.Label("ClassMax"));
+        Assert.Equal(10 / 90f, GameObject.Find("ClassBarView").GetComponent<BarView>().mask.transform.localScale.x, 3);
     }
 
     [Fact]
@@ -243,5 +244,28 @@ public class ShopTests
         OpenShop(0);
         names = Entry("Tower").transform.parent.GetComponentsInChildren<CastleItem>().Select(i => i.name).ToArray();
         Assert.Equal(new[] { "Tower", "Keep", "Palace" }, names);
+        // The castle choice sorts by the bare value, the castle editor's items put gems last.
+        Assert.True(Order<CastleSelectItem>("Palace") < Order<CastleSelectItem>("Tower"));
+        Assert.True(Order<CastleSelectItem>("Tower") < Order<CastleSelectItem>("Keep"));
+        Assert.True(Order<DragDropObject>("RedDragon") < Order<DragDropObject>("GoldenStatue"));
+    }
+
+    static int Order<T>(string name) where T : BaseItem
+    {
+        GameObject o = new GameObject(name);
+        o.SetActive(false);
+        T item = o.AddComponent<T>();
+        item.name = name;
+        return item.getOrder();
+    }
+
+    [Fact]
+    public void ItemCountBoundsWithoutRankLimit()
+    {
+        Start();
+        ItemAttrs plant = ItemsAttrs.get("Plant");
+        Assert.True(plant.canAdd(99));
+        Assert.False(plant.canAdd(100));
+        Assert.False(plant.canAdd(-1));
     }
 }
