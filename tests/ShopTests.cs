@@ -240,7 +240,7 @@ public class ShopTests
         Start();
         OpenShop(1);
         var names = Entry("Bed").transform.parent.GetComponentsInChildren<Item>().Select(i => i.name).ToArray();
-        Assert.Equal(new[] { "Plant", "Bed", "Sofa", "Stove", "Bathtub", "RedDragon", "GoldenStatue", "BlueDragon" }, names);
+        Assert.Equal(new[] { "Boost", "Slow", "Exhaust", "Plant", "Bed", "Sofa", "Stove", "Bathtub", "RedDragon", "GoldenStatue", "BlueDragon" }, names);
         OpenShop(0);
         names = Entry("Tower").transform.parent.GetComponentsInChildren<CastleItem>().Select(i => i.name).ToArray();
         Assert.Equal(new[] { "Tower", "Keep", "Palace" }, names);

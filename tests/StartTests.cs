@@ -35,8 +35,8 @@ public class StartTests
         Assert.Contains("Credits", Game.Screen());
         Input.press("Cancel");
         Game.Wait(1);
-        Assert.Contains("Options", Game.Screen());
-        Assert.DoesNotContain("Credits", Game.Screen());
+        Assert.True(GameObject.Find("OptionsMenu").activeInHierarchy);
+        Assert.Null(GameObject.Find("CreditsMenu"));
 
         Game.Send("MenuManager", "goMainMenu");
         Game.Wait(1);
