@@ -186,5 +186,8 @@ public class Castles : SaveLoad {
 			actualCastle [0] = id;
 		}
 		loaded = true;
+		if (visible) {
+			show ();
+		}
 	}
 }

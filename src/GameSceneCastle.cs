@@ -143,6 +143,7 @@ public static partial class GameScene {
 		}
 		fill (o);
 		Resources.register ("Objects/Objects/" + name, o);
+		o.SetActive (true);
 		return t;
 	}
 
@@ -155,9 +156,118 @@ public static partial class GameScene {
 		sprite (o.transform, "Sprite", Vector3.one);
 		fill (o);
 		Resources.register ("Objects/Objects/" + name, o);
+		// As a prefab asset it is active, so its clones wake where they are put.
+		o.SetActive (true);
 		return d;
 	}
 
+	/// <summary>
+	/// The my-castle menu: floor buttons, the items to drag onto the floor, the owned castles, the
+	/// dragons; and the Manager's UI for the selected object (rotate, colours, remove).
+	/// </summary>
 	static void myCastleMenu () {
+		GameObject menu = menus.myCastleMenu;
+		// The camera eases toward drags and moves; with no smoothing set it divides by zero.
+		MainCamera cam = roots.Find (o => o.name == "MainCamera").GetComponent<MainCamera> ();
+		cam.sensitivity = 0.05f;
+		cam.dragSmooth = 4;
+		cam.moveSmooth = 4;
+		menu.AddComponent<CastleScreenManager> ().editMenu = true;
+		Manager manager = roots.Find (o => o.name == "Manager").GetComponent<Manager> ();
+		manager.clickLayer = ~0;
+		manager.border = 1;
+
+		GameObject templates = ui<RectTransform> (menu, "Templates").gameObject;
+		templates.SetActive (false);
+
+		MyCastleManager my = ui<MyCastleManager> (menu, "MyCastle");
+		my.manager = manager;
+		my.floorButtons = ui<FloorButtons> (my.gameObject, "FloorButtons");
+		my.floorButtons.ListBase = ui<RectTransform> (templates, "FloorRow").gameObject;
+		FloorButton floor = ui<FloorButton> (templates, "FloorButton");
+		floor.myCastle = my;
+		floor.text = text (floor.gameObject, "FloorButtonText", "");
+		selectButton (floor.gameObject, "floors");
+		my.floorButtons.buttonBase = floor.gameObject;
+
+		my.itemsButton = selectButton (button (my.gameObject, "ItemsButton", "items", my.gameObject, "showItems"), "my_castle_tabs");
+		my.castlesButton = selectButton (button (my.gameObject, "CastlesButton", "castles", my.gameObject, "showCastles"), "my_castle_tabs");
+
+		// Items: every piece of furniture, shown while owned; a drag copy moves on controlBase.
+		my.itemsView = ui<RectTransform> (my.gameObject, "ItemsView").gameObject;
+		GameObject dragBase = ui<RectTransform> (canvas, "DragBase").gameObject;
+		my.itemsList = ui<DynamicList> (my.itemsView, "ItemsList");
+		DragDropObject drag = ui<DragDropObject> (my.itemsList.gameObject, "DragItem");
+		drag.m = manager;
+		drag.scale = false;
+		drag.baseImage = ui<Image> (drag.gameObject, "DragItemImage");
+		// One world unit is 72 pixels at the camera's size, so the image matches a cell.
+		drag.baseImage.rectTransform.sizeDelta = new Vector2 (72, 72);
+		drag.countText = text (drag.gameObject, "DragItemCount", "");
+		drag.controlBase = dragBase;
+		drag.gameObject.SetActive (false);
+		my.itemsList.itemBase = drag;
+		my.itemsList.names = new string[] { "Bed", "Sofa", "Stove", "Bathtub", "Plant", "GoldenStatue" };
+		my.itemsList.space = 10;
+
+		my.castlesView = ui<RectTransform> (my.gameObject, "CastlesView").gameObject;
+		DynamicList castles = ui<DynamicList> (my.castlesView, "CastlesList");
+		CastleSelectItem castleItem = ui<CastleSelectItem> (castles.gameObject, "CastleSelectItem");
+		castleItem.nameText = text (castleItem.gameObject, "CastleSelectName", "");
+		castleItem.image = ui<Image> (castleItem.gameObject, "CastleSelectImage");
+		castleItem.floorsText = text (castleItem.gameObject, "CastleSelectFloors", "");
+		castleItem.limitText = text (castleItem.gameObject, "CastleSelectLimit", "");
+		castleItem.selectedView = ui<Image> (castleItem.gameObject, "CastleSelected").gameObject;
+		castleItem.selectColor = Color.yellow;
+		castleItem.gameObject.SetActive (false);
+		castles.itemBase = castleItem;
+		castles.names = new string[castleAttrs.castlesAttrs.Length];
+		for (int i = 0; i < castles.names.Length; i++) {
+			castles.names [i] = castleAttrs.castlesAttrs [i].name;
+		}
+		castles.space = 10;
+
+		// Dragons: a show button opens the list, hide closes it, remove empties the port.
+		DragonsViewManager dragons = ui<DragonsViewManager> (my.gameObject, "DragonsView");
+		dragons.buttonsView = ui<RectTransform> (dragons.gameObject, "DragonButtons").gameObject;
+		dragons.showButton = button (dragons.buttonsView, "DragonsShow", "dragons", dragons.gameObject, "show");
+		dragons.view = ui<RectTransform> (dragons.gameObject, "DragonsPanel").gameObject;
+		dragons.hideButton = button (dragons.gameObject, "DragonsHide", "hide", dragons.gameObject, "hide");
+		dragons.removeButton = button (dragons.view, "DragonRemove", "remove", dragons.gameObject, "remove");
+		DynamicList dragonList = ui<DynamicList> (dragons.view, "DragonsList");
+		DragonSelectItem dragonItem = ui<DragonSelectItem> (dragonList.gameObject, "DragonSelectItem");
+		dragonItem.nameText = text (dragonItem.gameObject, "DragonSelectName", "");
+		dragonItem.image = ui<Image> (dragonItem.gameObject, "DragonSelectImage");
+		dragonItem.selectedView = ui<Image> (dragonItem.gameObject, "DragonSelected").gameObject;
+		dragonItem.activeView = ui<Image> (dragonItem.gameObject, "DragonActive").gameObject;
+		dragonItem.quantityView = ui<Image> (dragonItem.gameObject, "DragonQuantity").gameObject;
+		dragonItem.quantityText = text (dragonItem.quantityView, "DragonQuantityText", "");
+		dragonItem.gameObject.SetActive (false);
+		dragonList.itemBase = dragonItem;
+		dragonList.names = new string[] { "RedDragon", "BlueDragon" };
+		dragonList.space = 10;
+
+		// The selected object's buttons, moved to it by Manager.setSelect.
+		manager.UIArea = ui<RectTransform> (menu, "ObjectUIArea");
+		TileObjectUI objectUI = ui<TileObjectUI> (manager.UIArea.gameObject, "ObjectUI");
+		manager.rotateButton = button (objectUI.gameObject, "RotateButton", "rotate", manager.gameObject, "rotateSelect");
+		manager.colorsButton = button (objectUI.gameObject, "ColorsButton", "colors", manager.gameObject, "showColors");
+		button (objectUI.gameObject, "RemoveButton", "remove", manager.gameObject, "removeSelect");
+		manager.colorsMenu = ui<RectTransform> (objectUI.gameObject, "ColorsMenu").gameObject;
+		int[] colors = { 0xFFFFFF, 0xFF0000, 0x00FF00, 0x0000FF, 0xFFFF00 };
+		for (int i = 0; i < colors.Length; i++) {
+			button (manager.colorsMenu, "Color" + i, "", manager.gameObject, "colorSelect", colors [i]);
+		}
+		manager.colorsMenu.SetActive (false);
+		objectUI.gameObject.SetActive (false);
+		manager.UIObjects = new TileObjectUI[] { objectUI };
+	}
+
+	static SelectButton selectButton (GameObject o, string group) {
+		SelectButton b = o.AddComponent<SelectButton> ();
+		b.groupName = group;
+		b.borderImage = ui<Image> (o, o.name + "Border").gameObject;
+		b.borderImage.SetActive (false);
+		return b;
 	}
 }

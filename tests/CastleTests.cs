@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Jobs 8-10: castle choice, castle editing, the dragon; the Castles and tile map rules.</summary>
@@ -60,5 +61,137 @@ public class CastleTests
         Assert.Equal(0, Globals.castles.actualCastle[1]);
         Game.Do(() => Globals.castles.setSecCastle(1, null));
         Assert.Null(Globals.castles.places[1].GetComponentInChildren<Castle>());
+    }
+
+    static void Drag(GameObject o, Vector2 from, Vector2 to, System.Action between = null)
+    {
+        PointerEventData E(Vector2 p, Vector2 d) => new PointerEventData(EventSystem.current) { position = p, delta = d };
+        Game.Do(() => { foreach (var h in o.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(E(from, Vector2.zero)); });
+        Game.Do(() => { foreach (var h in o.GetComponents<IDragHandler>()) h.OnDrag(E(to, to - from)); });
+        between?.Invoke();
+        Game.Do(() => { foreach (var h in o.GetComponents<IEndDragHandler>()) h.OnEndDrag(E(to, Vector2.zero)); });
+        Game.Wait(0.5f);
+    }
+
+    /// <summary>Screen point of the middle of cell (i, j) of the castle's floors.</summary>
+    static Vector2 Cell(float i, float j) => Camera.main.WorldToScreenPoint(new Vector3(j - 2.5f, i - 2.5f, 0));
+
+    static T Entry<T>(string name) where T : BaseItem => Object.FindObjectsOfType<T>().First(e => e.name == name);
+
+    static void DragItem(string item, Vector2 to)
+    {
+        var e = Entry<DragDropObject>(item);
+        Drag(e.gameObject, e.baseImage.transform.position, to);
+    }
+
+    static void OpenMyCastle() { Game.Send("MenuManager", "goMyBoatMenu"); Game.Wait(1); }
+
+    static int FloorButtons() => Object.FindObjectsOfType<FloorButton>().Length;
+
+    [Fact]
+    public void CastleChoiceMakesItCurrentAndRebuildsFloors()
+    {
+        Game.Start();
+        Game.FinishTutorial();
+        Own("Tower");
+        Own("Keep");
+        OpenMyCastle();
+        Game.Send("MyCastle", "showCastles");
+        Game.Wait(0.2f);
+        string screen = Game.Screen();
+        Assert.Contains("Tower", screen);
+        Assert.Contains("Keep", screen);
+        Assert.DoesNotContain("Palace", screen);
+        Assert.Equal(3, FloorButtons());
+        Assert.True(Entry<CastleSelectItem>("Keep").selectedView.activeSelf);
+        Game.Do(() => Entry<CastleSelectItem>("Tower").select());
+        Game.Wait(0.2f);
+        Assert.Equal(0, Globals.castles.actualCastle[0]);
+        Assert.True(Entry<CastleSelectItem>("Tower").selectedView.activeSelf);
+        Assert.False(Entry<CastleSelectItem>("Keep").selectedView.activeSelf);
+        Assert.Equal(2, FloorButtons());
+        Game.Send("MenuManager", "goMainMenu");
+        Game.Wait(1);
+        Assert.Equal(0, Globals.castles.get().GetComponent<CastleValues>().id);
+        Assert.True(Globals.castles.get().floors.All(f => f.gameObject.activeInHierarchy));
+    }
+
+    [Fact]
+    public void ItemsArePlacedMovedRotatedColouredRemovedAndSaved()
+    {
+        Game.Start();
+        Game.FinishTutorial();
+        Own("Tower");
+        Give("Bed", 1);
+        Give("Plant", 2);
+        OpenMyCastle();
+        DragItem("Bed", Cell(2, 2));
+        TileObject bed = Layer(0).getObject(2, 2);
+        Assert.Equal("Bed", bed.name);
+        Assert.Equal(0, ItemsAttrs.get("Bed").count);
+        Assert.Same(bed, Manager.get().getSelect());
+        DragItem("Plant", Cell(2, 3));
+        DragItem("Plant", Cell(20, 20));
+        Assert.Equal(2, ItemsAttrs.get("Plant").count);
+        DragItem("Plant", Cell(0, 0));
+        TileObject plant = Layer(0).getObject(0, 0);
+        Assert.Equal(1, ItemsAttrs.get("Plant").count);
+
+        Drag(Manager.get().gameObject, Cell(2, 2), Cell(3, 4),
+            () => Assert.Equal(0.5f, plant.GetComponentInChildren<SpriteRenderer>().color.a));
+        Assert.Equal((3, 4), (bed.i, bed.j));
+        Assert.Equal(1f, plant.GetComponentInChildren<SpriteRenderer>().color.a);
+        Assert.Same(bed, Manager.get().getSelect());
+        Game.Send("Manager", "rotateSelect");
+        Assert.Equal(1, bed.rotation);
+        Assert.Same(bed, Layer(0).getObject(4, 4));
+        Game.Send("Manager", "colorSelect", 0xFF0000);
+        Assert.Equal(Color.red, bed.getBaseColor());
+
+        Game.Do(() => Manager.get().OnPointerClick(new PointerEventData(EventSystem.current) { position = Cell(0, 0) }));
+        Assert.Same(plant, Manager.get().getSelect());
+        Game.Send("Manager", "removeSelect");
+        Assert.Null(Layer(0).getObject(0, 0));
+        Assert.Equal(2, ItemsAttrs.get("Plant").count);
+
+        Game.Do(() => Object.FindObjectsOfType<FloorButton>().First(b => b.i == 1).select());
+        Assert.False(Globals.castles.get().floors[0].gameObject.activeSelf);
+        Assert.True(Layer(1).GetComponent<EditableLayer>().enabled);
+        DragItem("Plant", Cell(1, 1));
+        Assert.Equal("Plant", Layer(1).getObject(1, 1).name);
+
+        Game.Restart();
+        bed = Layer(0).getObject(3, 4);
+        Assert.Equal(("Bed", 1, Color.red), (bed.name, bed.rotation, bed.getBaseColor()));
+        Assert.Single(Layer(0).getObjects());
+        Assert.Equal("Plant", Layer(1).getObject(1, 1).name);
+        Assert.Equal(1, ItemsAttrs.get("Plant").count);
+    }
+
+    [Fact]
+    public void DragonStandsOnPortSwapsAndIsRemoved()
+    {
+        Game.Start();
+        Game.FinishTutorial();
+        Own("Tower");
+        Give("RedDragon", 1);
+        Give("BlueDragon", 1);
+        OpenMyCastle();
+        Game.Send("DragonsView", "show");
+        Game.Wait(0.2f);
+        Assert.Contains("Blue dragon", Game.Screen());
+        Game.Do(() => Entry<DragonSelectItem>("RedDragon").select());
+        Assert.Equal("RedDragon", Globals.castles.get().getDragon().name);
+        Assert.Equal(0, ItemsAttrs.get("RedDragon").count);
+        Game.Do(() => Entry<DragonSelectItem>("BlueDragon").select());
+        Assert.Equal("BlueDragon", Globals.castles.get().getDragon().name);
+        Assert.Equal((1, 0), (ItemsAttrs.get("RedDragon").count, ItemsAttrs.get("BlueDragon").count));
+        Game.Restart();
+        Assert.Equal("BlueDragon", Globals.castles.get().getDragon().name);
+        OpenMyCastle();
+        Game.Send("DragonsView", "show");
+        Game.Send("DragonsView", "remove");
+        Assert.True(Globals.castles.get().getDragon() == null);
+        Assert.Equal(1, ItemsAttrs.get("BlueDragon").count);
     }
 }
