@@ -194,4 +194,124 @@ public class CastleTests
         Assert.True(Globals.castles.get().getDragon() == null);
         Assert.Equal(1, ItemsAttrs.get("BlueDragon").count);
     }
+
+    static TileObject Make(string item) { TileObject t = null; Game.Do(() => t = Object.Instantiate(ItemsAttrs.get(item).o).GetComponent<TileObject>()); return t; }
+
+    [Fact]
+    public void ValidObjectChecksGridGroundAndPriority()
+    {
+        Game.Start();
+        Own("Tower");
+        TileMapLayer l = Layer(0);
+        TileObject bed = Make("Bed");
+        Assert.False(l.validObject(bed, 5, 5, 0));
+        Assert.True(l.validObject(bed, 5, 5, 1) == false && l.validObject(bed, 5, 4, 0));
+        TileObject plant = Place("Plant", 0, 1, 1);
+        Assert.False(l.validObject(Make("Plant"), 1, 1, 0));
+        TileObject low = Make("Plant");
+        low.priority = 0;
+        Place("Bed", 0, 3, 3);
+        Game.Do(() => l.placeObject(low, 1, 1, 0));
+        Game.Wait(0.1f);
+        Assert.Same(low, l.getObject(1, 1));
+        Assert.True(plant == null);
+
+        TileMapLayer ground = null;
+        Game.Do(() =>
+        {
+            var g = new GameObject("Ground");
+            g.SetActive(false);
+            g.transform.SetParent(l.tileMap.transform, false);
+            ground = g.AddComponent<TileMapLayer>();
+            ground.groundSpaces = new MapLayer[0]; ground.tilePlace = new TilePlace[0]; ground.spriteLayer = "Default";
+            g.SetActive(true);
+            l.groundSpaces = new MapLayer[] { ground };
+        });
+        TileObject needsGround = Make("Stove");
+        needsGround.groundType = 1;
+        Assert.False(l.validObject(needsGround, 4, 0, 0));
+        Game.Do(() => ground.placeObject(Object.Instantiate(ItemsAttrs.get("Stove").o).GetComponent<TileObject>(), 4, 0, 0));
+        Assert.True(l.validObject(needsGround, 4, 0, 0));
+        Assert.True(l.validObject(Make("Stove"), 5, 0, 0));
+    }
+
+    [Fact]
+    public void MoveAndRotatePutObjectsOnlyWhereTheyFit()
+    {
+        Game.Start();
+        Own("Tower");
+        TileMapLayer l = Layer(0);
+        TileObject bed = Place("Bed", 0, 2, 2);
+        TileObject plant = Place("Plant", 0, 2, 4);
+        Game.Do(() => l.moveObject(bed, 2, 3));
+        Game.Do(() => l.moveObject(bed, 2, 5));
+        Assert.Equal((2, 2), (bed.i, bed.j));
+        Assert.Same(bed, l.getObject(2, 3));
+        Assert.Equal(2, l.getObjects().Count);
+        Game.Do(() => l.moveObject(plant, 3, 2));
+        Game.Do(() => l.rotateObject(bed));
+        Assert.Equal(0, bed.rotation);
+        Game.Do(() => l.moveObject(plant, 5, 5));
+        Game.Do(() => l.rotateObject(bed));
+        Assert.Equal(1, bed.rotation);
+        Assert.Same(bed, l.getObject(3, 2));
+        Assert.Null(l.getObject(2, 3));
+    }
+
+    [Fact]
+    public void OnlySavableObjectsAreSavedAndLoaded()
+    {
+        Game.Start();
+        Game.FinishTutorial();
+        Own("Tower");
+        Place("Sofa", 0, 0, 0);
+        TileObject tmp = Make("Plant");
+        tmp.canSave = false;
+        Game.Do(() => Layer(0).placeObject(tmp, 3, 3, 0));
+        Game.Do(() => Layer(0).GetComponent<MapPersistence>().save());
+        Assert.Equal(1, SecurePrefs.instance.getInt("c0f0.n=", 0));
+        Game.Restart();
+        Assert.Equal("Sofa", Layer(0).getObjects().Single().name);
+        Assert.Equal("Sofa", Layer(0).getObject(0, 1).name);
+    }
+
+    [Fact]
+    public void PointToTileSolvesSkewedAxes()
+    {
+        Game.Start();
+        Own("Tower");
+        TileMap t = Globals.castles.get().floors[0];
+        Vector2 w = TileSize.width, h = TileSize.height;
+        TileSize.width = new Vector2(1, 0.5f);
+        TileSize.height = new Vector2(-1, 0.5f);
+        try
+        {
+            Vector2 p = t.tileToPoint(3, 2) + (TileSize.width + TileSize.height) * 0.4f;
+            t.pointToTile(p, out int i, out int j);
+            Assert.Equal((3, 2), (i, j));
+            t.pointToTileRound(p + (TileSize.width + TileSize.height) * 0.2f, out i, out j);
+            Assert.Equal((4, 3), (i, j));
+        }
+        finally { TileSize.width = w; TileSize.height = h; }
+    }
+
+    [Fact]
+    public void SelectionMovesTheSharedObjectButtons()
+    {
+        Game.Start();
+        Game.FinishTutorial();
+        Own("Tower");
+        OpenMyCastle();
+        TileObject bed = Place("Bed", 0, 0, 0), plant = Place("Plant", 0, 3, 3);
+        Manager m = Manager.get();
+        Game.Do(() => m.setSelect(bed));
+        Assert.Same(m.UIObjects[0], bed.UIObjects[0]);
+        Assert.True(m.UIObjects[0].gameObject.activeSelf && m.rotateButton.activeSelf);
+        Game.Do(() => m.setSelect(plant));
+        Assert.Null(bed.UIObjects[0]);
+        Assert.Same(m.UIObjects[0], plant.UIObjects[0]);
+        Assert.False(m.rotateButton.activeSelf);
+        Game.Do(() => m.setSelect(null));
+        Assert.False(m.UIObjects[0].gameObject.activeSelf);
+    }
 }
