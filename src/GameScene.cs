@@ -98,8 +98,8 @@ public static partial class GameScene {
 		menus.optionsMenu = menu ("OptionsMenu", "options", false, false, false, "goMainMenu");
 		menus.creditsMenu = menu ("CreditsMenu", "credits", false, false, false, "goOptionsMenu");
 		menus.playersMenu = menu ("PlayersMenu", "players", false, false, false, "goMainMenu");
-		menus.shopSwap = swap (menus.shopMenu, "ShopSwap", "castles", "items", "weapons", "gems");
-		menus.monsterSwap = swap (menus.monstersMenu, "MonsterSwap", "forest", "lake", "legend");
+		menus.shopSwap = swap (menus.shopMenu, "ShopSwap", "castles", "bed", "living_room", "kitchen", "bathroom", "others", "gems");
+		menus.monsterSwap = swap (menus.monstersMenu, "MonsterSwap", "baits", "weapons", "monsters");
 
 		// Overlays: messages, questions, loading, nickname, free coins, the other app.
 		MsgManager msg = ui<MsgManager> (canvas, "MsgManager");

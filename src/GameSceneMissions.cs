@@ -34,7 +34,7 @@ public static partial class GameScene {
 		roulette.rewards = new int[] { 100, 500, 200, 1000, 100, 250, 200, 2000, 100, 500, 200, 1000, 100, 250, 200, 5000 };
 
 		// Free gems for a video, in the shop's gems page.
-		GameObject gemsPage = menus.shopSwap.menus [3].GetComponent<ScrollRect> ().content.gameObject;
+		GameObject gemsPage = menus.shopSwap.menus [6].GetComponent<ScrollRect> ().content.gameObject;
 		FreeItem freeItem = ui<FreeItem> (gemsPage, "FreeItem");
 		button (freeItem.gameObject, "FreeItemButton", "free_video", freeItem.gameObject, "press");
 
@@ -113,7 +113,7 @@ public static partial class GameScene {
 		// The monsters menu: one entry a monster in its section's page.
 		menus.monstersMenu.AddComponent<MonsterMenuManager> ();
 		foreach (MonsterValues m in monsterAttrs.monstersAttrs) {
-			GameObject page = menus.monsterSwap.menus [(int)m.section].GetComponent<ScrollRect> ().content.gameObject;
+			GameObject page = menus.monsterSwap.menus [2].GetComponent<ScrollRect> ().content.gameObject;
 			MonsterItem item = ui<MonsterItem> (page, "MonsterItem" + m.name);
 			item.name = m.name;
 			item.section = m.section.ToString ();

@@ -27,17 +27,19 @@ public static partial class GameScene {
 		}
 		shopList (0, shopCastle (), castles.ToArray (), "castles");
 
-		// Items page: every item prefab but the empty tile.
-		List<string> items = new List<string> ();
-		foreach (Object o in Resources.LoadAll ("Objects/Objects")) {
-			if (o is GameObject && ((GameObject)o).GetComponent<ItemValues> () != null && o.name != "EmptyTile") {
-				items.Add (o.name);
+		// A page for each room: every item prefab of that type but the empty tile.
+		foreach (ItemType type in System.Enum.GetValues (typeof (ItemType))) {
+			List<string> items = new List<string> ();
+			foreach (Object o in Resources.LoadAll ("Objects/Objects")) {
+				if (o is GameObject && ((GameObject)o).GetComponent<ItemValues> () != null && o.name != "EmptyTile" && ((GameObject)o).GetComponent<ItemValues> ().type == type) {
+					items.Add (o.name);
+				}
 			}
+			shopList (1 + (int)type, shopItem (), items.ToArray (), "items");
 		}
-		shopList (1, shopItem (), items.ToArray (), "items");
 
-		// Weapons page.
-		GameObject weaponsPage = shopPage (2);
+		// Weapons, in the monsters menu.
+		GameObject weaponsPage = menus.monsterSwap.menus [1].GetComponent<ScrollRect> ().content.gameObject;
 		for (int i = 0; i < globals._weapons.weapons.Length; i++) {
 			WeaponItem w = ui<WeaponItem> (weaponsPage, "WeaponItem" + i);
 			w.weapon = i;
@@ -53,7 +55,7 @@ public static partial class GameScene {
 		}
 
 		// Gems page: store packs, gems for coins, restore purchases.
-		GameObject gemsPage = shopPage (3);
+		GameObject gemsPage = shopPage (6);
 		int[] gemPacks = { 25, 100, 500, 999 };
 		foreach (int n in gemPacks) {
 			shopPack (gemsPage, "Gems" + n, n, 1);

@@ -74,7 +74,7 @@ public class MissionsJobTests
         Assert.True(Active("MonsterFoundView"));
         Assert.Equal("Goblin", Game.Label("MonsterFoundName"));
         Assert.Equal("4", Game.Label("NoticeCount"));
-        Game.Send("MenuManager", "goFishsMenu");
+        Game.Send("MenuManager", "goDirect", "3,2,1");
         Game.Wait(1);
         int value = MonsterAttrs.get("Goblin").value;
         Assert.Equal("4", Game.Label("MonsterItemGoblinCount"));
@@ -180,14 +180,12 @@ public class MissionsJobTests
         Catch("Frog", 1);
         Catch("Goblin", 8);
         Game.Wait(1);
-        Game.Send("MenuManager", "goFishsMenu");
+        Game.Send("MenuManager", "goDirect", "3,2,1");
         Game.Wait(1);
         Game.Send("MonsterItemGoblin", "remove");
         Game.Wait(1);
         Assert.Equal(15, MonsterAttrs.get("Goblin").value);
         Assert.InRange(MonsterAttrs.get("Frog").value, 31, 60);
-        Game.Send("MonsterSwap", "set", 1);
-        Game.Wait(1);
         Assert.Equal(Money.getFormated(MonsterAttrs.get("Frog").value), Game.Label("MonsterItemFrogSellValueText"));
         Game.Wait(60);
         Assert.All(MonsterAttrs.attrs.monstersAttrs, m => Assert.InRange(m.value / (float)(MonsterAttrs.getRarity(m.rarity).value + m.startValue), 0.49f, 2f));

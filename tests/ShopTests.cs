@@ -44,7 +44,7 @@ public class ShopTests
         Game.Wait(6);
         Assert.Equal("62,000", Game.Label("MoneyText"));
 
-        OpenShop(3);
+        OpenShop(6);
         AudioSource failed = Sound("BuySellFailed");
         Game.Send("Trade", "trade");
         Assert.True(failed.isPlaying);
@@ -65,7 +65,7 @@ public class ShopTests
         Start();
         object store = typeof(ShopController).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ShopController.instance);
         ((IStoreController)store).products.WithID("100_gems").metadata.localizedPriceString = "$1.99";
-        OpenShop(3);
+        OpenShop(6);
         Assert.Equal("$1.99", Game.Label("Gems100Price"));
         Assert.Equal("300,000", Game.Label("Coins300000Amount"));
 
@@ -85,7 +85,7 @@ public class ShopTests
     public void PaidPackIsAdded()
     {
         Start();
-        OpenShop(3);
+        OpenShop(6);
         StandardPurchasingModule.paid = true;
         try
         {
@@ -161,6 +161,7 @@ public class ShopTests
         Assert.Equal(1, ItemsAttrs.get("Bed").count);
         Assert.Equal(11700, Money.get());
         Game.Do(() => PremiumMoney.add(20));
+        OpenShop(5);
         // The statue's limit is the rank's number; it gives 30 XP.
         Tap("GoldenStatue", "add");
         Tap("GoldenStatue", "add");
@@ -194,7 +195,8 @@ public class ShopTests
         Assert.Equal(3, Stars.instance.rank);
         Assert.Equal(0, Money.get());
 
-        OpenShop(2);
+        Game.Send("MenuManager", "goDirect", "3,1,1");
+        Game.Wait(1);
         Game.Do(() => PremiumMoney.add(1));
         Game.Send("WeaponItem2", "buy");
         Assert.True(Globals.weapons.weapons[2].available);
@@ -216,7 +218,7 @@ public class ShopTests
     public void RankLocksOpenAtTheirRank()
     {
         Start();
-        OpenShop(1);
+        OpenShop(3);
         GameObject stove = Entry("Stove").gameObject;
         Assert.True(stove.transform.GetComponentsInChildren<Transform>().Any(t => t.name == "Locked"));
         Tap("Stove", "add");
@@ -228,7 +230,7 @@ public class ShopTests
         Assert.Equal("You need a higher rank", Msg());
 
         Game.Do(() => Stars.instance.addStars(70, "test"));
-        OpenShop(1);
+        OpenShop(3);
         Assert.False(stove.transform.GetComponentsInChildren<Transform>().Any(t => t.name == "Locked"));
         Tap("Stove", "add");
         Assert.Equal(1, ItemsAttrs.get("Stove").count);
@@ -238,9 +240,9 @@ public class ShopTests
     public void ShopEntriesSortByPriceGemsLast()
     {
         Start();
-        OpenShop(1);
-        var names = Entry("Bed").transform.parent.GetComponentsInChildren<Item>().Select(i => i.name).ToArray();
-        Assert.Equal(new[] { "Boost", "Slow", "Exhaust", "Plant", "Bed", "Sofa", "Stove", "Bathtub", "RedDragon", "GoldenStatue", "BlueDragon" }, names);
+        OpenShop(5);
+        var names = Entry("Plant").transform.parent.GetComponentsInChildren<Item>().Select(i => i.name).ToArray();
+        Assert.Equal(new[] { "Boost", "Slow", "Exhaust", "Plant", "RedDragon", "GoldenStatue", "BlueDragon" }, names);
         OpenShop(0);
         names = Entry("Tower").transform.parent.GetComponentsInChildren<CastleItem>().Select(i => i.name).ToArray();
         Assert.Equal(new[] { "Tower", "Keep", "Palace" }, names);
