@@ -10,10 +10,12 @@ public class SocialTests
 {
     static void Type(string field, string s) => Game.Do(() => GameObject.Find(field).GetComponent<InputField>().text = s);
 
+    static void Press(string button) => Game.Do(() => GameObject.Find(button).GetComponent<Button>().onClick.Invoke());
+
     /// <summary>Opens the players menu: sign-in, then (first time) the message and the nickname screen.</summary>
     static void SignIn(string nick)
     {
-        Game.Do(() => GameObject.Find("PlayersButton").GetComponent<Button>().onClick.Invoke());
+        Press("PlayersButton");
         Game.Wait(0.5f);
         if (nick == null) return;
         Game.Send("MsgManager", "hide");
@@ -22,12 +24,70 @@ public class SocialTests
         Game.Wait(1);
     }
 
+    static DataCloudItem[] Rows() => Object.FindObjectsOfType<DataCloudItem>();
+
+    static void Search(string prefix)
+    {
+        Type("PlayersInput", prefix);
+        Game.Send("PlayersFindScreen", "find");
+        Game.Wait(0.2f);
+    }
+
+    [Fact]
+    public void PlayerVisitsAnotherPlayersCastleReadOnlyAndComesBack()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        string cloud = Path.Combine(dir, "cloud");
+        Game.Start(Path.Combine(dir, "a"), cloud);
+        Game.FinishTutorial();
+        SignIn("Alice_Knight");
+        Game.Send("MenuManager", "goMainMenu");
+        Game.Wait(1);
+        Game.Do(() => { CastleValues v = CastleAttrs.get("Keep"); v.avalible = true; Globals.castles.set(v.id); Money.remove(2000, null, "test"); });
+        Game.Do(() => Globals.castles.get().floors[0].GetComponentInChildren<TileMapLayer>(true).placeObject(Object.Instantiate(ItemsAttrs.get("Bed").o).GetComponent<TileObject>(), 1, 2, 0));
+        Game.Wait(65);
+        Assert.True(File.Exists(Path.Combine(cloud, "storage", "users", Firebase.Auth.FirebaseAuth.DefaultInstance.CurrentUser.UserId, "map.dat")));
+        Game.Do(Application.Quit);
+
+        Game.Start(Path.Combine(dir, "b"), cloud);
+        Game.FinishTutorial();
+        SignIn("Bob_Builder");
+        Search("ali");
+        Assert.Equal(new[] { "Alice_Knight" }, Rows().Select(r => r.nameText.text));
+        Search("ali");
+        Assert.StartsWith("Multiplayer_Social {item_name=Hit", Firebase.Analytics.FirebaseAnalytics.logged.Last());
+        Assert.Single(Rows());
+
+        Game.Do(() => Rows()[0].view());
+        Game.Wait(1);
+        int logged = Firebase.Analytics.FirebaseAnalytics.logged.Count;
+        Assert.Equal("Alice_Knight", Game.Label("NickName"));
+        Assert.Equal("10,000", Game.Label("MoneyText"));
+        Assert.Equal("Keep", Globals.castles.getAttrs().name);
+        Assert.Equal("Bed", Globals.castles.get().floors[0].GetComponentInChildren<TileMapLayer>().getObjects().Single().name);
+        Assert.True(GameObject.Find("StopViewButton").activeInHierarchy);
+        Game.Send("MenuManager", "goShopMenu");
+        Game.Wait(1);
+        Assert.Equal(logged, Firebase.Analytics.FirebaseAnalytics.logged.Count);
+
+        Game.Send("MenuManager", "goMainMenu");
+        Game.Wait(1);
+        Press("StopViewButton");
+        Game.Wait(1);
+        Assert.Equal("Bob_Builder", Game.Label("NickName"));
+        Assert.Equal("12,000", Game.Label("MoneyText"));
+        Assert.Null(Globals.castles.get());
+        Game.Restart();
+        Assert.Equal("12,000", Game.Label("MoneyText"));
+        Assert.Null(Globals.castles.get());
+    }
+
     [Fact]
     public void NicknameChecksThenStoredAndShown()
     {
         Game.Start();
         Game.FinishTutorial();
-        Game.Do(() => GameObject.Find("PlayersButton").GetComponent<Button>().onClick.Invoke());
+        Press("PlayersButton");
         Game.Wait(0.5f);
         Assert.Contains(TextLang.get("social_desc"), Game.Screen());
         Game.Send("MsgManager", "hide");
