@@ -107,4 +107,91 @@ public class SocialTests
         Assert.Equal("Alice_Knight", Game.Label("NickName"));
         Assert.Contains("Alice_Knight", File.ReadAllText(Path.Combine(Game.cloud, "database.json")));
     }
+
+    static List<PlayerInfo> Find(string prefix)
+    {
+        var found = new List<PlayerInfo>();
+        var done = new bool[1];
+        Game.Do(() => MultiplayerSocial.instance.findPlayers(prefix, found, done));
+        Game.Wait(0.1f);
+        Assert.True(done[0]);
+        return found;
+    }
+
+    static string LastCacheEvent() => Firebase.Analytics.FirebaseAnalytics.logged.Last(e => e.StartsWith("Multiplayer_Social"));
+
+    [Fact]
+    public void FindTakesPrefixRangeUpTo30AndNewerCastleSaysViewVersion()
+    {
+        Game.Start();
+        Game.FinishTutorial();
+        var users = Firebase.Database.FirebaseDatabase.DefaultInstance.RootReference.Child("Users");
+        for (int i = 0; i < 35; i++)
+            users.Child("u" + i).SetValueAsync(new Dictionary<string, object> { { "name", "Al" + (char)('a' + i % 26) + i }, { "low_name", "al" + (char)('a' + i % 26) + i }, { "v", i == 0 ? 2 : 1 } });
+        users.Child("x1").SetValueAsync(new Dictionary<string, object> { { "name", "Ak" }, { "low_name", "ak" } });
+        users.Child("x2").SetValueAsync(new Dictionary<string, object> { { "name", "Am" }, { "low_name", "am" } });
+        var found = Find("Al");
+        Assert.Equal(30, found.Count);
+        Assert.All(found, p => Assert.StartsWith("Al", p.name));
+        Assert.Equal(found.Select(p => p.name.ToLower()).OrderBy(n => n, System.StringComparer.Ordinal), found.Select(p => p.name.ToLower()));
+        var old = Find("ala0").Single();
+        Game.Do(() => MultiplayerSocial.instance.startViewUser(old));
+        Assert.Contains(TextLang.get("view_version"), Game.Screen());
+    }
+
+    [Fact]
+    public void CacheKeepsTenNewestSearchesAcrossRestart()
+    {
+        Game.Start();
+        Game.FinishTutorial();
+        for (int i = 0; i < 11; i++)
+            Find("name" + i);
+        Game.Restart();
+        Find("name10");
+        Assert.StartsWith("Multiplayer_Social {item_name=Hit", LastCacheEvent());
+        Find("name1");
+        Assert.StartsWith("Multiplayer_Social {item_name=Hit", LastCacheEvent());
+        Find("name0");
+        Assert.StartsWith("Multiplayer_Social {item_name=Miss", LastCacheEvent());
+    }
+
+    [Fact]
+    public void AuxModeReadsAndWritesVisitedDataOnlyAndMapsRoundTrip()
+    {
+        Game.Start();
+        Game.FinishTutorial();
+        var prefs = SecurePrefs.instance;
+        var maps = MapsPersistenceManager.instance;
+        Dictionary<string, MemoryStream> back = null;
+        Game.Do(() =>
+        {
+            prefs.set("money", 500);
+            prefs.set("c0f0.n=", 1);
+            prefs.set("c0f0,0.name=", "Bed");
+            prefs.set("c0f0,0.x=", 3);
+            maps.toBinary("c0f0");
+            back = maps.loadMapsData(new BinaryReader(maps.saveMapsData()));
+            prefs.editAuxData(new Dictionary<string, object> { { "money", 77 } });
+            maps.editAuxData();
+            maps.fromBinary(back);
+            prefs.set("money", 99);
+        });
+        Assert.Equal(99, prefs.getInt("money"));
+        Assert.Equal("Bed", prefs.getString("c0f0,0.name="));
+        Assert.Equal(3, prefs.getInt("c0f0,0.x="));
+        Assert.Equal(0, maps.loadMapsData(new BinaryReader(maps.saveMapsData())).Count);
+        Assert.False(MultiplayerSocial.instance.isView());
+        Game.Do(() => { prefs.editNormalData(); maps.editNormalData(); });
+        Assert.Equal(500, prefs.getInt("money"));
+        Assert.Equal(maps.saveMapsData().ToArray(), new MemoryStream(SaveMaps(back)).ToArray());
+    }
+
+    static byte[] SaveMaps(Dictionary<string, MemoryStream> d)
+    {
+        var ms = new MemoryStream();
+        var w = new BinaryWriter(ms);
+        w.Write(d.Count);
+        foreach (var kv in d) { w.Write(kv.Key); w.Write((int)kv.Value.Length); w.Write(kv.Value.ToArray()); }
+        return ms.ToArray();
+    }
 }
