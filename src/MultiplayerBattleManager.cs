@@ -510,7 +510,9 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
 
 		Screen.sleepTimeout = SleepTimeout.SystemSetting;
         
-		MenuManager.instance.goMainMenu();
+		// A match that ends before the map opened is still on the main menu; going there again would hide its message.
+		if(Transition.actual() != MenuManager.instance.mainMenu)
+			MenuManager.instance.goMainMenu();
         
 		canFinish = false;
         
