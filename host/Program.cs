@@ -44,23 +44,28 @@ public static class Program
     /// </summary>
     public static void Run(string line)
     {
-        string[] a = line.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+        string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (a.Length == 0)
             return;
-        GameObject o = a.Length > 1 ? GameObject.Find(a[1]) : null;
+        GameObject o = a.Length > 1 ? Find(a[1]) : null;
+        if (o == null && a[0] != "key" && a[0] != "wait" && a[0] != "show")
+        {
+            Console.WriteLine("no active object " + (a.Length > 1 ? a[1] : ""));
+            return;
+        }
         switch (a[0])
         {
             case "send":
-                Player.Run(0, frame, () => { if (a.Length > 3) o.SendMessage(a[2], a[3]); else o.SendMessage(a[2]); });
+                Player.Run(0, frame, () => { if (a.Length > 3) o.SendMessage(a[2], Arg(o, a[2], string.Join(" ", a, 3, a.Length - 3))); else o.SendMessage(a[2]); });
                 break;
             case "drag":
-                Vector2 from = new Vector2(F(a, 2), F(a, 3)), to = new Vector2(F(a, 4), F(a, 5));
+                Vector2 from = new Vector2(F(a[2]), F(a[3])), to = new Vector2(F(a[4]), F(a[5]));
                 Player.Run(0, frame, () => Pointer<IBeginDragHandler>(o, from, Vector2.zero, (h, e) => h.OnBeginDrag(e)));
                 Player.Run(0, frame, () => Pointer<IDragHandler>(o, to, to - from, (h, e) => h.OnDrag(e)));
                 Player.Run(0, frame, () => Pointer<IEndDragHandler>(o, to, Vector2.zero, (h, e) => h.OnEndDrag(e)));
                 break;
             case "click":
-                Vector2 at = new Vector2(F(a, 2), F(a, 3));
+                Vector2 at = new Vector2(F(a[2]), F(a[3]));
                 Player.Run(0, frame, () => Pointer<IPointerClickHandler>(o, at, Vector2.zero, (h, e) => h.OnPointerClick(e)));
                 break;
             case "key":
@@ -68,10 +73,10 @@ public static class Program
                 Player.Run(0, frame);
                 break;
             case "type":
-                Player.Run(0, frame, () => o.GetComponent<InputField>().text = a.Length > 2 ? line.Trim().Split(' ', 3)[2] : "");
+                Player.Run(0, frame, () => o.GetComponent<InputField>().text = string.Join(" ", a, 2, a.Length - 2));
                 break;
             case "wait":
-                Player.Run(float.Parse(a[1], CultureInfo.InvariantCulture), frame);
+                Player.Run(F(a[1]), frame);
                 break;
             case "show":
                 foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
@@ -85,10 +90,34 @@ public static class Program
         Player.Run(0, frame);
     }
 
-    static float F(string[] a, int i)
+    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    /// <summary>
+    /// An active object by name or path; else a list entry, named by its script's own name field
+    /// (a shop entry by its item, a monster entry by its monster).
+    /// </summary>
+    static GameObject Find(string name)
     {
-        string[] all = string.Join(" ", a, 2, a.Length - 2).Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        return float.Parse(all[i - 2], CultureInfo.InvariantCulture);
+        GameObject o = GameObject.Find(name);
+        if (o != null)
+            return o;
+        foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+        {
+            FieldInfo f = b.GetType().GetField("name");
+            if (f != null && f.FieldType == typeof(string) && (string)f.GetValue(b) == name)
+                return b.gameObject;
+        }
+        return null;
+    }
+
+    /// <summary>The argument in the type the receiving method takes (an int for set(int)).</summary>
+    static object Arg(GameObject o, string method, string arg)
+    {
+        foreach (MonoBehaviour b in o.GetComponents<MonoBehaviour>())
+            foreach (MethodInfo m in b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (m.Name == method && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsPrimitive)
+                    return Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture);
+        return arg;
     }
 
     static void Pointer<T>(GameObject o, Vector2 position, Vector2 delta, Action<T, PointerEventData> send)

@@ -98,6 +98,8 @@ public static partial class GameScene {
 		menus.optionsMenu = menu ("OptionsMenu", "options", false, false, false, "goMainMenu");
 		menus.creditsMenu = menu ("CreditsMenu", "credits", false, false, false, "goOptionsMenu");
 		menus.playersMenu = menu ("PlayersMenu", "players", false, false, false, "goMainMenu");
+		MyCastleButton world = ui<MyCastleButton> (menus.mainMenu, "MyCastleButton");
+		world.button = button (world.gameObject, "WorldButton", "world_map", world.gameObject, "go");
 		menus.shopSwap = swap (menus.shopMenu, "ShopSwap", "castles", "bed", "living_room", "kitchen", "bathroom", "others", "gems");
 		menus.monsterSwap = swap (menus.monstersMenu, "MonsterSwap", "baits", "weapons", "monsters");
 
