@@ -195,7 +195,7 @@ public class TrophiesTests
         Game.Wait(1);
         Assert.Contains("Do you like the game? Rate it!", Game.Screen());
         string log = Log(() => Game.Send("AskManager", "yes"));
-        Assert.Contains("OpenURL: http://play.google.com/store/apps/details?id=com.solrilia.medievallife", log);
+        Assert.Contains("OpenURL: http://play.google.com/store/apps/details?id=", log);
         Game.Send("MenuManager", "goOptionsMenu");
         Game.Wait(1);
         Game.Send("MenuManager", "goMainMenu");

@@ -22,9 +22,6 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Player.dataFolder; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static string version { get { return "1.0"; } }
-        public static string identifier { get { return "com.solrilia.medievallife"; } }
-        public static int targetFrameRate { get; set; } = -1;
 
         // Sends OnApplicationQuit, saves PlayerPrefs and ends the player loop (Player.quitting).
         public static void Quit()
