@@ -66,8 +66,9 @@ public class SocialTests
         Assert.Equal("Keep", Globals.castles.getAttrs().name);
         Assert.Equal("Bed", Globals.castles.get().floors[0].GetComponentInChildren<TileMapLayer>().getObjects().Single().name);
         Assert.True(GameObject.Find("StopViewButton").activeInHierarchy);
-        Game.Send("MenuManager", "goShopMenu");
+        Game.Send("MenuManager", "goDirect", "2,1,1");
         Game.Wait(1);
+        Assert.All(Object.FindObjectsOfType<Item>(), i => Assert.False(i.buyButton.activeSelf));
         Assert.Equal(logged, Firebase.Analytics.FirebaseAnalytics.logged.Count);
 
         Game.Send("MenuManager", "goMainMenu");
