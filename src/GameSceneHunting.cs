@@ -75,8 +75,7 @@ public static partial class GameScene {
 		MapScreen screen = menus.mapMenu.AddComponent<MapScreen> ();
 		screen.mapNameText = text (menus.mapMenu, "MapName", "");
 		screen.buttons = ui<RectTransform> (menus.mapMenu, "MapButtons").gameObject;
-		screen.huntCabinNames = new string[0];
-		screen.baitsNames = new string[0];
+		mapMenu (screen);
 
 		battleScreen ();
 
@@ -86,6 +85,135 @@ public static partial class GameScene {
 				o.GetComponent<Manager> ().clickLayer = ~0;
 			}
 		}
+	}
+
+	/// <summary>
+	/// The map menu's panels: cabins to drag onto the map (through the map's own Manager, whose
+	/// per-object UI is the cabin's fill bar), weapons to choose, baits to use; the unload button;
+	/// and the baits and cabins for sale on the monsters menu's baits page.
+	/// </summary>
+	static void mapMenu (MapScreen screen) {
+		// Baits: type t boosts rarity t + 2 (MonsterMap.selectMonster).
+		string[] baits = { "UncommonBait", "RareBait", "EpicBait" };
+		for (int i = 0; i < baits.Length; i++) {
+			BaitValues b = item (baits [i], ItemType.Others, 200 * (i + 1)).AddComponent<BaitValues> ();
+			b.type = i;
+			b.duration = 120;
+			b.boost = 300 * (i + 1);
+		}
+		// Cabins: monsters of rarity 1, or coins for monsters of rarity 2.
+		string[] cabins = { "HuntCabin", "CoinCabin" };
+		cabin (cabins [0], 1, false, 300);
+		cabin (cabins [1], 2, true, 800);
+		screen.huntCabinNames = cabins;
+		screen.baitsNames = baits;
+
+		// The map's Manager: selects cabins and gives each placed object its fill bar.
+		Manager rootManager = roots.Find (o => o.name == "Manager").GetComponent<Manager> ();
+		Manager m = ui<Manager> (menus.mapMenu, "MapManager");
+		m.values = rootManager.values;
+		m.clickLayer = ~0;
+		m.border = 1;
+		m.UIArea = ui<RectTransform> (menus.mapMenu, "MapObjectUIArea");
+		HuntCabinUI cabinUI = ui<HuntCabinUI> (m.UIArea.gameObject, "HuntCabinUI");
+		cabinUI.all = true;
+		cabinUI.bar = ui<Image> (cabinUI.gameObject, "HuntCabinBar").gameObject;
+		cabinUI.fullText = text (cabinUI.gameObject, "HuntCabinFull", TextLang.get ("full")).gameObject;
+		cabinUI.noMonstersText = text (cabinUI.gameObject, "HuntCabinNoMonsters", TextLang.get ("no_monsters")).gameObject;
+		cabinUI.gameObject.SetActive (false);
+		m.UIObjects = new TileObjectUI[] { cabinUI };
+
+		screen.cabinsButton = button (screen.buttons, "CabinsButton", "hunt_cabins", screen.gameObject, "selectCastles");
+		screen.weaponsButton = button (screen.buttons, "WeaponsButton", "weapons", screen.gameObject, "selectWeapons");
+		screen.baitsButton = button (screen.buttons, "BaitsButton", "baits", screen.gameObject, "selectBaits");
+		screen.unloadButton = button (menus.mapMenu, "UnloadButton", "unload", screen.gameObject, "unload");
+
+		screen.cabinsView = ui<RectTransform> (menus.mapMenu, "CabinsView").gameObject;
+		DynamicList cabinList = ui<DynamicList> (screen.cabinsView, "CabinsList");
+		DragDropObject drag = ui<DragDropObject> (cabinList.gameObject, "CabinDragItem");
+		drag.m = m;
+		drag.scale = false;
+		drag.baseImage = ui<Image> (drag.gameObject, "CabinDragImage");
+		drag.baseImage.rectTransform.sizeDelta = new Vector2 (72, 72);
+		drag.countText = text (drag.gameObject, "CabinDragCount", "");
+		drag.controlBase = ui<RectTransform> (menus.mapMenu, "CabinDragBase").gameObject;
+		drag.gameObject.SetActive (false);
+		cabinList.itemBase = drag;
+		cabinList.names = cabins;
+		cabinList.space = 10;
+
+		screen.weaponsView = ui<RectTransform> (menus.mapMenu, "WeaponsView").gameObject;
+		DynamicList weaponList = ui<DynamicList> (screen.weaponsView, "WeaponsList");
+		WeaponSelectItem w = ui<WeaponSelectItem> (weaponList.gameObject, "WeaponSelectItem");
+		w.selectColor = Color.yellow;
+		w.weaponView = ui<WeaponView> (w.gameObject, "WeaponSelectView");
+		w.weaponView.image = ui<Image> (w.weaponView.gameObject, "WeaponSelectImage");
+		w.weaponView.nameText = text (w.weaponView.gameObject, "WeaponSelectName", "");
+		w.weaponView.dayText = text (w.weaponView.gameObject, "WeaponSelectDay", "");
+		w.weaponView.nightText = text (w.weaponView.gameObject, "WeaponSelectNight", "");
+		button (w.gameObject, "WeaponSelectButton", "select", w.gameObject, "select");
+		w.gameObject.SetActive (false);
+		weaponList.itemBase = w;
+		weaponList.names = new string[globals._weapons.weapons.Length];
+		for (int i = 0; i < weaponList.names.Length; i++) {
+			weaponList.names [i] = globals._weapons.weapons [i].name;
+		}
+		weaponList.space = 10;
+
+		screen.baitsView = ui<RectTransform> (menus.mapMenu, "BaitsView").gameObject;
+		DynamicList baitList = ui<DynamicList> (screen.baitsView, "BaitsList");
+		BaitUseItem b0 = ui<BaitUseItem> (baitList.gameObject, "BaitUseItem");
+		b0.nameText = text (b0.gameObject, "BaitUseName", "");
+		b0.image = ui<Image> (b0.gameObject, "BaitUseImage");
+		b0.quantityText = text (b0.gameObject, "BaitUseCount", "");
+		button (b0.gameObject, "BaitUseButton", "use", b0.gameObject, "use");
+		b0.gameObject.SetActive (false);
+		baitList.itemBase = b0;
+		baitList.names = baits;
+		baitList.space = 10;
+
+		// For sale on the monsters menu's baits page: the baits, and the cabins with their speed.
+		GameObject page = menus.monsterSwap.menus [0].GetComponent<ScrollRect> ().content.gameObject;
+		ItemGenerator baitsGen = page.AddComponent<ItemGenerator> ();
+		baitsGen.itemBase = shopItem ();
+		baitsGen.group = page.transform;
+		baitsGen.names = baits;
+		baitsGen.section = "baits";
+		ItemGenerator cabinsGen = ui<ItemGenerator> (page, "CabinsGenerator");
+		BaseItem cabinItem = shopItem ();
+		cabinItem.gameObject.AddComponent<HuntCabinItem> ().speedText = text (cabinItem.gameObject, "Speed", "");
+		cabinsGen.itemBase = cabinItem;
+		cabinsGen.group = page.transform;
+		cabinsGen.names = cabins;
+		cabinsGen.section = "baits";
+	}
+
+	/// <summary>
+	/// A 2x2 hunt cabin under Resources "Objects/Objects/NAME", catching on the 4x4 area around it,
+	/// full in a minute.
+	/// </summary>
+	static void cabin (string name, int rarity, bool coins, int value) {
+		TileObject t = tile (name, 2, 2, 20);
+		t.canMove = true;
+		t.canChangeColor = false;
+		ItemValues v = t.gameObject.AddComponent<ItemValues> ();
+		v.type = ItemType.Others;
+		v.value = value;
+		v.showName = name;
+		v.desc = name;
+		v.sprite = blank;
+		HuntCabinObject h = t.gameObject.AddComponent<HuntCabinObject> ();
+		h.o = t;
+		h.i = 1;
+		h.j = 1;
+		h.lines = 4;
+		h.cols = 4;
+		h.huntSpeed = 1;
+		h.rarity = rarity;
+		h.convertToMoney = coins;
+		fill (t.gameObject);
+		Resources.register ("Objects/Objects/" + name, t.gameObject);
+		t.gameObject.SetActive (true);
 	}
 
 	static MonsterRarityAttrs rarity (int value, int min, int max, int resistance, float pullForce, int stars, float prob) {

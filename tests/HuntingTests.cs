@@ -1,6 +1,10 @@
+using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
+using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
 
 public class HuntingTests
 {
@@ -165,5 +169,150 @@ public class HuntingTests
         float coins = Money.get(), gems = PremiumMoney.get();
         Game.Do(() => box.SendMessage("OnClick"));
         Assert.True(Money.get() > coins || PremiumMoney.get() > gems || box.reward.stars > 0);
+        Game.Wait(0.5f);
+        Assert.Contains(TextLang.get("found"), Game.Screen());
+        Assert.Null(Object.FindObjectOfType<Container>());
+        Assert.DoesNotContain(Objects().getObjects(), o => o.GetComponent<Container>() != null);
+        Game.Wait(110);
+        Assert.Null(ContainerManager.getSpawn());
+        Game.Wait(11);
+        Assert.NotNull(ContainerManager.getSpawn());
+    }
+
+    static T Item<T>(string name) where T : BaseItem => Object.FindObjectsOfType<T>().First(i => i.name == name);
+
+    static void SetTime(float hour) =>
+        typeof(TimeSystem).GetField("time", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Game.Find<TimeSystem>(), hour);
+
+    [Fact]
+    public void ChoosingAnotherWeaponChangesTheBarRanges()
+    {
+        Forest();
+        OwnCastle();
+        Globals.weapons.weapons[1].available = true;
+        Game.Send("MapMenu", "selectWeapons");
+        Game.Wait(0.2f);
+        Game.Do(() => Item<WeaponSelectItem>("Axe").SendMessage("select"));
+        Assert.Equal(1, Globals.weapons.actual);
+        Game.Do(() => MonsterCatchManager.startHunt("Goblin"));
+        var bar = Game.Find<MonsterCatchManager>().battleYouBar;
+        Assert.Equal((3f, 6f), (bar.minValue, bar.maxValue));
+    }
+
+    [Fact]
+    public void UsingABaitShowsItsTimerAndBoostsItsRarity()
+    {
+        Forest();
+        int Wolves() { Random.InitState(2); return Enumerable.Range(0, 1000).Count(k => MonsterMap.selectMonster(5, 5) == "Wolf"); }
+        int before = Wolves();
+        ItemsAttrs.get("UncommonBait").count = 1;
+        Game.Send("MapMenu", "selectBaits");
+        Game.Wait(0.2f);
+        Game.Do(() => Item<BaitUseItem>("UncommonBait").SendMessage("use"));
+        Assert.Equal(0, ItemsAttrs.get("UncommonBait").count);
+        Assert.Matches("^1:5[89]$|^2:0$", Game.Label("BaitTime"));
+        Assert.True(Wolves() > before + 100);
+    }
+
+    [Fact]
+    public void PowerupsChangeTheBattleAndAreUsedUp()
+    {
+        Forest();
+        OwnCastle();
+        foreach (var p in new[] { "Boost", "Slow", "Exhaust" }) ItemsAttrs.get(p).count = 1;
+        Game.Do(() => MonsterCatchManager.startHunt("Goblin"));
+        Game.Wait(1.2f);
+        var c = Game.Find<MonsterCatchManager>();
+        float min = c.battleYouBar.minValue, pull = c.battleValue.pullForce, sub = c.battleValue.subResistance;
+        foreach (var p in new[] { "Boost", "Slow", "Exhaust" }) Game.Send("Powerup" + p, "use");
+        Assert.Equal(min + 2, c.battleYouBar.minValue);
+        Assert.Equal(pull * 0.75f, c.battleValue.pullForce, 3);
+        Assert.Equal(sub + 0.5f, c.battleValue.subResistance);
+        Assert.Equal(0, ItemsAttrs.get("Boost").count);
+        Assert.Equal("0", Game.Label("PowerupBoostCount"));
+        Assert.False(GameObject.Find("PowerupBoostButton").GetComponent<UnityEngine.UI.Button>().interactable);
+    }
+
+    [Fact]
+    public void DayAndNightBringTheirOwnMonsters()
+    {
+        Forest();
+        Assert.Equal(new[] { "Goblin", "Wolf", "Troll", "Phoenix" }, MonsterMap.getMonsters(5, 5));
+        SetTime(22);
+        Assert.Equal(new[] { "Bat", "Troll", "Ghost", "Phoenix" }, MonsterMap.getMonsters(5, 5));
+        var old = Objects().getObjects().ToList();
+        Game.Wait(10);
+        var names = Objects().getObjects().Except(old).Select(o => o.GetComponent<MonsterJump>()).Where(j => j != null).Select(j => j.monsterName).ToList();
+        Assert.NotEmpty(names);
+        Assert.All(names, n => Assert.True(MonsterAttrs.get(n).night, n));
+    }
+
+    /// <summary>Drags a cabin from the map's cabins panel onto cell (5, 5).</summary>
+    static HuntCabinObject PlaceCabin(string name)
+    {
+        ItemsAttrs.get(name).count = 1;
+        Game.Send("MapMenu", "selectCastles");
+        Game.Wait(0.2f);
+        var d = Item<DragDropObject>(name);
+        Vector2 from = d.baseImage.transform.position, to = Camera.main.WorldToScreenPoint(Objects().tileMap.tileToPoint(5, 5));
+        Game.Do(() => d.OnBeginDrag(new PointerEventData(EventSystem.current) { position = from }));
+        Game.Do(() => d.OnDrag(new PointerEventData(EventSystem.current) { position = to }));
+        Game.Do(() => d.OnEndDrag(new PointerEventData(EventSystem.current) { position = to }));
+        Assert.Equal(0, ItemsAttrs.get(name).count);
+        return Objects().getObjects().Select(o => o.GetComponent<HuntCabinObject>()).Single(h => h != null);
+    }
+
+    static float Bar() => Object.FindObjectsOfType<HuntCabinUI>().Single(u => u.gameObject.activeInHierarchy).bar.transform.localScale.x;
+
+    [Fact]
+    public void AFullHuntCabinUnloadsMonstersOfItsRarityAndRefills()
+    {
+        Forest();
+        OwnCastle();
+        var cabin = PlaceCabin("HuntCabin");
+        Game.Wait(0.5f);
+        Assert.InRange(Bar(), 0, 0.05f);
+        cabin.t = DateTime.Now.AddSeconds(-30);
+        Game.Wait(0.1f);
+        Assert.InRange(Bar(), 0.49f, 0.55f);
+        Assert.False(GameObject.Find("UnloadButton") != null && GameObject.Find("UnloadButton").activeInHierarchy);
+        cabin.t = DateTime.Now.AddSeconds(-61);
+        Game.Wait(0.1f);
+        Assert.Contains(TextLang.get("full"), Game.Screen());
+        Assert.True(GameObject.Find("UnloadButton").activeInHierarchy);
+        Game.Send("MapMenu", "unload");
+        Assert.Equal(3, MonsterAttrs.get("Goblin").quantity);
+        Game.Wait(0.1f);
+        Assert.InRange(Bar(), 0, 0.05f);
+    }
+
+    [Fact]
+    public void ACoinCabinPaysWhenComplete()
+    {
+        Forest();
+        var cabin = PlaceCabin("CoinCabin");
+        cabin.t = DateTime.Now.AddSeconds(-59);
+        Assert.False(cabin.complete());
+        Assert.InRange(cabin.getBarFill(), 0.97f, 0.99f);
+        cabin.t = DateTime.Now.AddSeconds(-60);
+        Assert.True(cabin.complete());
+        Assert.Equal(1, cabin.getBarFill());
+        float coins = Money.get();
+        Game.Send("MapMenu", "unload");
+        Assert.Equal(coins + Mathf.FloorToInt(MonsterAttrs.get("Wolf").value * 3 * 2f), Money.get());
+        Assert.Equal(0, MonsterAttrs.get("Wolf").quantity);
+    }
+
+    [Fact]
+    public void TheCabinsTimeSurvivesARestart()
+    {
+        Forest();
+        PlaceCabin("HuntCabin").t = DateTime.Now.AddSeconds(-30);
+        Game.Wait(0.1f);
+        Game.Restart();
+        Game.Do(() => MenuManager.instance.goMapMenu("Forest"));
+        Game.Wait(1);
+        var cabin = Objects().getObjects().Select(o => o.GetComponent<HuntCabinObject>()).Single(h => h != null);
+        Assert.InRange(cabin.getBarFill(), 0.49f, 0.6f);
     }
 }

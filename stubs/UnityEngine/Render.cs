@@ -402,7 +402,8 @@ namespace UnityEngine
     }
 
     // Legacy Animation: plays a clip, advancing with Time.deltaTime and firing its events through
-    // SendMessage; it stops after the last event.
+    // SendMessage; it stops after the last event. As in Unity, clips advance after every script's
+    // Update (here in LateUpdate), so an event never cuts a frame's Updates short.
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
@@ -432,7 +433,7 @@ namespace UnityEngine
         void OnEnable() { if (playAutomatically && clip != null) Play(); }
         void OnDisable() { Stop(); }
 
-        void Update()
+        void LateUpdate()
         {
             if (current == null) return;
             int r = run;
