@@ -96,7 +96,7 @@ public static partial class GameScene {
 		// Baits: type t boosts rarity t + 2 (MonsterMap.selectMonster).
 		string[] baits = { "UncommonBait", "RareBait", "EpicBait" };
 		for (int i = 0; i < baits.Length; i++) {
-			BaitValues b = item (baits [i], ItemType.Others, 200 * (i + 1)).AddComponent<BaitValues> ();
+			BaitValues b = item (baits [i], ItemType.Others, 200 * (i + 1) + 50).AddComponent<BaitValues> ();
 			b.type = i;
 			b.duration = 120;
 			b.boost = 300 * (i + 1);

@@ -242,7 +242,7 @@ public class ShopTests
         Start();
         OpenShop(5);
         var names = Entry("Plant").transform.parent.GetComponentsInChildren<Item>().Select(i => i.name).ToArray();
-        Assert.Equal(new[] { "Boost", "Slow", "Exhaust", "Plant", "RedDragon", "GoldenStatue", "BlueDragon" }, names);
+        Assert.Equal(new[] { "Boost", "Slow", "Exhaust", "Plant", "UncommonBait", "HuntCabin", "RareBait", "EpicBait", "CoinCabin", "RedDragon", "GoldenStatue", "BlueDragon" }, names);
         OpenShop(0);
         names = Entry("Tower").transform.parent.GetComponentsInChildren<CastleItem>().Select(i => i.name).ToArray();
         Assert.Equal(new[] { "Tower", "Keep", "Palace" }, names);
