@@ -10,7 +10,6 @@ namespace Firebase.Auth
         internal FirebaseUser(string userId) { UserId = userId; }
 
         public string UserId { get; private set; }
-        public bool IsAnonymous { get { return true; } }
     }
 
     // The signed-in user is kept in the device's data folder, so it survives restarts as Firebase's

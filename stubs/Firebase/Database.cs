@@ -17,7 +17,6 @@ namespace Firebase.Database
         public static FirebaseDatabase DefaultInstance { get { return instance; } }
 
         public DatabaseReference RootReference { get { return new DatabaseReference(new string[0]); } }
-        public DatabaseReference GetReference(string path) { return RootReference.Child(path); }
 
         static string file { get { return Path.Combine(FirebaseApp.folder(), "database.json"); } }
 
@@ -160,13 +159,9 @@ namespace Firebase.Database
             return q;
         }
 
-        public DatabaseReference Reference { get { return new DatabaseReference(path); } }
-
         public Query OrderByChild(string path) { return with(q => q.orderChild = path); }
         public Query StartAt(string value) { return with(q => { q.hasStart = true; q.start = value; }); }
-        public Query StartAt(double value) { return with(q => { q.hasStart = true; q.start = value; }); }
         public Query EndAt(string value) { return with(q => { q.hasEnd = true; q.end = value; }); }
-        public Query EndAt(double value) { return with(q => { q.hasEnd = true; q.end = value; }); }
         public Query LimitToFirst(int limit) { return with(q => q.limit = limit); }
 
         public Task<DataSnapshot> GetValueAsync()
@@ -202,8 +197,6 @@ namespace Firebase.Database
     public class DatabaseReference : Query
     {
         internal DatabaseReference(string[] path) : base(path) { }
-
-        public string Key { get { return path.Length == 0 ? null : path[path.Length - 1]; } }
 
         public DatabaseReference Child(string pathString)
         {
@@ -241,7 +234,6 @@ namespace Firebase.Database
         Dictionary<string, object> map { get { return value as Dictionary<string, object>; } }
 
         public long ChildrenCount { get { return map == null ? 0 : map.Count; } }
-        public bool HasChildren { get { return ChildrenCount > 0; } }
 
         public IEnumerable<DataSnapshot> Children
         {

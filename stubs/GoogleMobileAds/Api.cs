@@ -34,7 +34,6 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     // The ad unit's reward setting lives in the AdMob console, unknown here: every ad gives 1 "coins".

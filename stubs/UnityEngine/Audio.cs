@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine (Unity engine): AudioClip, AudioSource and the audio mixer, written for this game's scripts. State only, no sound.
 using System.Collections.Generic;
-using UnityEngine.Audio;
 
 namespace UnityEngine
 {
@@ -19,30 +18,17 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         bool playing, paused;
-        float start, pausedAt;
+        float start;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         float Elapsed => (Time.unscaledTime - start) * pitch;
 
         public bool isPlaying => playing && !paused && clip != null && (loop || Elapsed <= clip.length);
-
-        public float time
-        {
-            get
-            {
-                if (!playing || clip == null) return 0;
-                float t = paused ? pausedAt : Elapsed;
-                return loop && clip.length > 0 ? t % clip.length : Mathf.Min(t, clip.length);
-            }
-            set { start = Time.unscaledTime - value / (pitch == 0 ? 1 : pitch); pausedAt = value; }
-        }
 
         public void Play()
         {
@@ -52,12 +38,6 @@ namespace UnityEngine
 
         public void Stop() { playing = false; paused = false; }
 
-        public void Pause()
-        {
-            if (!isPlaying) return;
-            pausedAt = Elapsed; paused = true;
-        }
-
         void OnEnable() { if (playOnAwake) Play(); }
         void OnDisable() { Stop(); }
     }
@@ -65,11 +45,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; set; }
-    }
-
     // Exposed parameters are recorded by name.
     public class AudioMixer : Object
     {

@@ -2,17 +2,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
     public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
@@ -23,7 +16,6 @@ namespace UnityEngine
         internal bool done;
         object wait;
         int frame;
-        float resumeAt;
 
         // Runs the routine up to its next yield.
         internal void Step()
@@ -40,8 +32,7 @@ namespace UnityEngine
             }
             wait = routine.Current;
             frame = Time.frameCount;
-            if (wait is WaitForSeconds w) resumeAt = Time.time + w.seconds;
-            else if (wait is IEnumerator e) wait = owner.StartCoroutine(e);
+            if (wait is IEnumerator inner) wait = owner.StartCoroutine(inner);
         }
 
         internal bool Ready(bool endOfFrame)
@@ -51,7 +42,6 @@ namespace UnityEngine
             if (wait is Coroutine c) return c == null || c.done;
             if (wait is AsyncOperation a) return a.isDone;
             if (Time.frameCount <= frame) return false;
-            if (wait is WaitForSeconds) return Time.time >= resumeAt;
             return true;
         }
     }
@@ -76,11 +66,6 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = Player.FindMethod(GetType(), methodName, null);
-            return m == null ? null : StartCoroutine(m.Invoke(this, null) as IEnumerator);
-        }
         public void StopCoroutine(Coroutine routine)
         {
             if (routine == null) return;
@@ -98,8 +83,5 @@ namespace UnityEngine
         {
             Player.invokes.Add(new Player.Timer { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate, frame = Time.frameCount });
         }
-        public void CancelInvoke() { Player.invokes.RemoveAll(t => t.owner == (object)this); }
-        public void CancelInvoke(string methodName) { Player.invokes.RemoveAll(t => t.owner == (object)this && t.method == methodName); }
-        public bool IsInvoking(string methodName) { return Player.invokes.Exists(t => t.owner == (object)this && t.method == methodName); }
     }
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
@@ -36,7 +35,6 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<string> pending = new HashSet<string>(), down = new HashSet<string>();
-        public static Vector3 mousePosition;
 
         public static void press(string button) { lock (pending) pending.Add(button); }
         public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }

@@ -6,7 +6,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -32,13 +32,6 @@ namespace UnityEngine
             if (pixels == null || w <= 0 || h <= 0) return Color.white;
             x = ((x % w) + w) % w; y = ((y % h) + h) % h;
             return pixels[y * w + x];
-        }
-
-        public void SetPixel(int x, int y, Color c)
-        {
-            if (x < 0 || y < 0 || x >= w || y >= h) return;
-            if (pixels == null) { pixels = new Color[w * h]; for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.white; }
-            pixels[y * w + x] = c;
         }
 
         public void Apply() { }
@@ -113,7 +106,6 @@ namespace UnityEngine
         Material shared, own;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
@@ -180,7 +172,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
     }
 
     public class Shader : Object
@@ -205,14 +196,8 @@ namespace UnityEngine
             foreach (KeyValuePair<string, object> p in source.props) props[p.Key] = p.Value;
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public bool HasProperty(string name) => props.ContainsKey(name);
         public void SetFloat(string name, float value) { props[name] = value; }
-        public float GetFloat(string name) => props.TryGetValue(name, out object v) && v is float f ? f : 0;
-        public void SetInt(string name, int value) { props[name] = (float)value; }
-        public int GetInt(string name) => (int)GetFloat(name);
         public void SetColor(string name, Color value) { props[name] = value; }
-        public Color GetColor(string name) => props.TryGetValue(name, out object v) && v is Color c ? c : new Color(0, 0, 0, 0);
         public void SetTextureOffset(string name, Vector2 value) { props[name + "_ST"] = value; }
         public Vector2 GetTextureOffset(string name) => props.TryGetValue(name + "_ST", out object v) && v is Vector2 o ? o : Vector2.zero;
     }
@@ -258,7 +243,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
-        public bool isTrigger { get; set; }
         protected virtual Vector2 LocalSize => Vector2.zero;
 
         public Bounds bounds
@@ -339,7 +323,6 @@ namespace UnityEngine
     {
         internal string state;
         public float normalizedTime { get; internal set; }
-        public float length => 1f;
         public bool IsName(string name) => state == name;
     }
 
@@ -364,11 +347,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state, normalizedTime = time };
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetTrigger(string name) { parameters[name] = true; }
 
         void Update() { time += Time.deltaTime * speed; }
     }
@@ -412,13 +391,10 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
-        public bool isPlaying => current != null;
 
         public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
-        public AnimationClip GetClip(string name) => clips.TryGetValue(name, out AnimationClip c) ? c : null;
 
         public bool Play() => Start(clip);
-        public bool Play(string animation) => Start(GetClip(animation));
 
         bool Start(AnimationClip c)
         {

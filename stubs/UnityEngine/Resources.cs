@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -14,7 +13,6 @@ namespace UnityEngine
         public bool isDone { get { return done || (readyFrame > 0 && Time.frameCount >= readyFrame); } }
         public float progress { get { return isDone ? 1f : 0.9f; } }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -27,11 +25,8 @@ namespace UnityEngine
     {
         string content = "";
         byte[] data;
-        public TextAsset() { }
-        public TextAsset(string text) { content = text; }
         internal TextAsset(string name, byte[] bytes, string text) { this.name = name; data = bytes; content = text; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return data ?? Encoding.UTF8.GetBytes(content); } }
         public override string ToString() { return content; }
     }
 

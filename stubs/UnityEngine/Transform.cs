@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
+    public enum Space { Self = 1 }
 
     public class Transform : Component, IEnumerable
     {
@@ -48,7 +48,6 @@ namespace UnityEngine
             get { return parentRef == null ? lr : parentRef.rotation * lr; }
             set { lr = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentRef == null ? ls : Vector3.Scale(parentRef.lossyScale, ls); } }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -79,7 +78,6 @@ namespace UnityEngine
 
         // ---- Hierarchy ----
         public Transform parent { get { return parentRef; } set { SetParent(value, true); } }
-        public Transform root { get { Transform t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
         public int childCount { get { return children.Count; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -116,7 +114,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() { return parentRef == null ? 0 : parentRef.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentRef == null) return;
@@ -124,7 +121,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
     }
 
@@ -138,7 +134,6 @@ namespace UnityEngine
         public Vector2 sizeDelta { get { return size; } set { size = value; } }
         public Vector2 anchorMin { get { return amin; } set { amin = value; } }
         public Vector2 anchorMax { get { return amax; } set { amax = value; } }
-        public Vector2 pivot { get { return piv; } set { piv = value; } }
         public Vector2 anchoredPosition
         {
             get { return new Vector2(localPosition.x, localPosition.y); }

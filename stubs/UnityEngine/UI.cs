@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
 
@@ -21,14 +20,8 @@ namespace UnityEngine
         public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
 
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left; this.right = right; this.top = top; this.bottom = bottom;
-        }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -65,7 +58,6 @@ namespace UnityEngine.UI
         }
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public virtual bool raycastTarget { get; set; } = true;
 
         public RectTransform rectTransform
         {
@@ -80,7 +72,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic, IClippable
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Text : MaskableGraphic
@@ -191,13 +182,8 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
         public Scrollbar horizontalScrollbar { get; set; }
-        public Scrollbar verticalScrollbar { get; set; }
-        public Vector2 velocity { get; set; }
 
-        public Vector2 normalizedPosition { get { return m_Normalized; } set { m_Normalized = value; } }
         public float horizontalNormalizedPosition
         {
             get { return m_Normalized.x; }
@@ -226,7 +212,6 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         public float preferredWidth { get; set; } = -1;
-        public float preferredHeight { get; set; } = -1;
     }
 
     // Keeps the set of graphics it clips.
