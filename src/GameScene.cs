@@ -285,7 +285,9 @@ public static partial class GameScene {
 	static GameObject button (GameObject parent, string name, string label, GameObject target, string method, object arg = null) {
 		Button b = ui<Button> (parent, name);
 		b.targetGraphic = b.gameObject.AddComponent<Image> ();
-		text (b.gameObject, name + "Text", TextLang.get (label));
+		if (label != "") {
+			text (b.gameObject, name + "Text", TextLang.get (label));
+		}
 		b.onClick.AddListener (() => {
 			if (arg == null) {
 				target.SendMessage (method);

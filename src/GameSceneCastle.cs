@@ -113,7 +113,7 @@ public static partial class GameScene {
 		v.value = value;
 		v.specialMoney = special;
 		v.showName = o.name;
-		v.desc = "";
+		v.desc = o.name + "_desc";
 		return v;
 	}
 
