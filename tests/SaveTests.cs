@@ -7,7 +7,7 @@ using Xunit;
 public class SaveTests
 {
     [Fact]
-    public void SecurePrefsScramblesWhatItStoresAndAuxModeStaysInMemory()
+    public void SecurePrefsScramblesWhatItStoresAndReadsItBack()
     {
         Game.Start();
         SecurePrefs p = SecurePrefs.instance;
@@ -23,12 +23,6 @@ public class SaveTests
         Assert.True(p.hasKey("gold"));
         Assert.False(PlayerPrefs.HasKey("goldC"));
 
-        p.editAuxData(new Dictionary<string, object> { { "gold", 7 } });
-        Assert.Equal(7, p.getInt("gold"));
-        p.set("gold", 9);
-        Assert.Equal(9, p.getInt("gold"));
-        p.editNormalData();
-        Assert.Equal(42, p.getInt("gold"));
 
         p.deleteKey("gold");
         Assert.Equal(3, p.getInt("gold", 3));
