@@ -300,20 +300,13 @@ public static partial class GameScene {
 		GameObject o = prefab (name);
 		Map m = o.AddComponent<Map> ();
 		m.name = name;
-		GameObject origin = new GameObject ("Origin");
-		origin.transform.SetParent (o.transform, false);
-		origin.transform.localPosition = new Vector3 (-5, -5, 0);
+		GameObject origin = marker (o, "Origin", new Vector3 (-5, -5, 0));
 		TileSize size = o.AddComponent<TileSize> ();
 		size.p0 = origin;
-		size.pw = new GameObject ("Width");
-		size.pw.transform.SetParent (o.transform, false);
-		size.pw.transform.localPosition = new Vector3 (-6, -5, 0);
-		size.ph = new GameObject ("Height");
-		size.ph.transform.SetParent (o.transform, false);
-		size.ph.transform.localPosition = new Vector3 (-5, -6, 0);
+		size.pw = marker (o, "Width", new Vector3 (-6, -5, 0));
+		size.ph = marker (o, "Height", new Vector3 (-5, -6, 0));
 
-		GameObject grid = new GameObject ("TileMap");
-		grid.transform.SetParent (o.transform, false);
+		GameObject grid = marker (o, "TileMap", Vector3.zero);
 		TileMap tileMap = grid.AddComponent<TileMap> ();
 		tileMap.lines = 10;
 		tileMap.cols = 10;
@@ -322,8 +315,7 @@ public static partial class GameScene {
 		// Water on the first two lines: its tiles take the cells, so canPlace is false there and
 		// true elsewhere; the monster pools read the opposite, so the water layer keeps the dry
 		// cells (lines 2..9) filled and leaves the water cells free.
-		GameObject waterObj = new GameObject ("Water");
-		waterObj.transform.SetParent (grid.transform, false);
+		GameObject waterObj = marker (grid, "Water", Vector3.zero);
 		SimpleMapLayer water = waterObj.AddComponent<SimpleMapLayer> ();
 		water.spriteLayer = "Default";
 		TileObject dry = tile ("Dry", 1, 1, 50, false);
@@ -341,8 +333,7 @@ public static partial class GameScene {
 		}
 		water.baseTiles = new string[0];
 
-		GameObject areaObj = new GameObject ("Area");
-		areaObj.transform.SetParent (grid.transform, false);
+		GameObject areaObj = marker (grid, "Area", Vector3.zero);
 		SimpleMapLayer area = areaObj.AddComponent<SimpleMapLayer> ();
 		area.spriteLayer = "Default";
 		TileObject areaTile = tile ("AreaTile", 1, 1, 60, false);
@@ -352,8 +343,7 @@ public static partial class GameScene {
 		area.tilePlace = new TilePlace[0];
 		area.baseTiles = new string[0];
 
-		GameObject objectsObj = new GameObject ("Objects");
-		objectsObj.transform.SetParent (grid.transform, false);
+		GameObject objectsObj = marker (grid, "Objects", Vector3.zero);
 		TileMapLayer objects = objectsObj.AddComponent<TileMapLayer> ();
 		objects.spriteLayer = "Default";
 		objects.groundSpaces = new MapLayer[0];
