@@ -1,7 +1,9 @@
 // The start: registers the scenes, loads the first one and runs frames, reading a player's taps as
 // commands from standard input (see README).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -93,11 +95,16 @@ public static class Program
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
     /// <summary>
-    /// An active object by name or path; else a list entry, named by its script's own name field
-    /// (a shop entry by its item, a monster entry by its monster).
+    /// An active object by name or path, NAME#N the n-th (from 1) active object of that name in
+    /// hierarchy order; else a list entry, named by its script's own name field (a shop entry by its
+    /// item, a monster entry by its monster), a UI object before a placed one.
     /// </summary>
     static GameObject Find(string name)
     {
+        string[] nth = name.Split('#');
+        if (nth.Length == 2 && int.TryParse(nth[1], out int n))
+            return Tree(UnityEngine.Object.FindObjectsOfType<GameObject>().Select(g => g.transform).Where(t => t.parent == null))
+                .Where(g => g.name == nth[0]).ElementAtOrDefault(n - 1);
         GameObject o = GameObject.Find(name);
         if (o != null)
             return o;
@@ -105,10 +112,18 @@ public static class Program
         {
             FieldInfo f = b.GetType().GetField("name");
             if (f != null && f.FieldType == typeof(string) && (string)f.GetValue(b) == name)
-                return b.gameObject;
+            {
+                if (b.transform is RectTransform)
+                    return b.gameObject;
+                o = o ?? b.gameObject;
+            }
         }
-        return null;
+        return o;
     }
+
+    /// <summary>Active objects depth first, children in sibling order (the order a list shows).</summary>
+    static IEnumerable<GameObject> Tree(IEnumerable<Transform> level) =>
+        level.Where(t => t.gameObject.activeInHierarchy).SelectMany(t => Tree(t.Cast<Transform>()).Prepend(t.gameObject));
 
     /// <summary>The argument in the type the receiving method takes (an int for set(int)).</summary>
     static object Arg(GameObject o, string method, string arg)

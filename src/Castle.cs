@@ -36,14 +36,16 @@ public class Castle : MonoBehaviour {
 
 	/// <summary>
 	/// f is the running index of FloorButtons; while editing only floor f shows, its layer
-	/// registered as the editable one.
+	/// registered as the editable one. Every floor shares that one registry slot, so all floors are
+	/// turned off before floor f is turned on.
 	/// </summary>
 	public void setFloor (int f) {
 		floor = f;
 		for (int i = 0; i < floors.Length; i++) {
 			floors [i].gameObject.SetActive (!edit || i == f);
-			floors [i].GetComponentInChildren<EditableLayer> (true).enabled = edit && i == f;
+			floors [i].GetComponentInChildren<EditableLayer> (true).enabled = false;
 		}
+		floors [f].GetComponentInChildren<EditableLayer> (true).enabled = edit;
 	}
 
 	public bool loaded () {

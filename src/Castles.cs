@@ -124,10 +124,14 @@ public class Castles : SaveLoad {
 	}
 
 	/// <summary>
-	/// The castle id, then each floor's placed items in MapPersistence's binary record format.
+	/// The castle id, then each floor's placed items in MapPersistence's binary record format; with
+	/// no castle, the id -1 alone.
 	/// </summary>
 	public void toBinary (BinaryWriter w) {
 		w.Write (actualCastle [0]);
+		if (get () == null) {
+			return;
+		}
 		foreach (MapPersistence p in get ().GetComponentsInChildren<MapPersistence> (true)) {
 			p.save ();
 			MapPersistence.toBinary (w, p.preName);
@@ -136,7 +140,8 @@ public class Castles : SaveLoad {
 
 	/// <summary>
 	/// Builds the castle written by toBinary into the slot, with its saved parts switched off so it
-	/// neither loads nor saves the player's own data; null empties the slot.
+	/// neither loads nor saves the player's own data, and its items not selectable; null or the
+	/// empty castle (-1) leaves the slot empty.
 	/// </summary>
 	public void setSecCastle (int slot, BinaryReader data) {
 		if (shown [slot] != null) {
@@ -149,6 +154,9 @@ public class Castles : SaveLoad {
 		}
 		actualCastle [slot] = data.ReadInt32 ();
 		Castle c = build (slot);
+		if (c == null) {
+			return;
+		}
 		c.gameObject.SetActive (true);
 		foreach (SaveLoad s in c.GetComponentsInChildren<SaveLoad> (true)) {
 			s.enabled = false;
@@ -163,6 +171,7 @@ public class Castles : SaveLoad {
 				Color color = new Color32 (data.ReadByte (), data.ReadByte (), data.ReadByte (), 255);
 				if (p.map.validObject (o, y, x, rotation)) {
 					TileObject tile = Instantiate (o.gameObject).GetComponent<TileObject> ();
+					tile.canSelect = false;
 					tile.setBaseColor (color);
 					p.map.placeObject (tile, y, x, rotation);
 				}

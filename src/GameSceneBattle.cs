@@ -10,8 +10,10 @@ public static partial class GameScene {
 		MultiplayerBattleManager battle = roots.Find (o => o.name == "MultiplayerBattleManager").GetComponent<MultiplayerBattleManager> ();
 		GameObject b = battle.gameObject;
 
-		button (menus.mainMenu, "BattleButton", "battle", b, "StartBattle");
-		button (menus.mainMenu, "BattleRandomButton", "battle_random", b, "StartBattleRandom");
+		// Hidden while visiting, beside the players button.
+		ShowHideMultiplayer mode = menus.mainMenu.GetComponentInChildren<ShowHideMultiplayer> (true);
+		mode.normal = new GameObject[] { mode.normal [0], button (menus.mainMenu, "BattleButton", "battle", b, "StartBattle"),
+			button (menus.mainMenu, "BattleRandomButton", "battle_random", b, "StartBattleRandom") };
 
 		MultiplayerWaitRoomScreen wait = ui<MultiplayerWaitRoomScreen> (canvas, "WaitRoomScreen");
 		ui<Image> (wait.gameObject, "WaitRoomBackground");
@@ -20,7 +22,7 @@ public static partial class GameScene {
 		wait.gameObject.SetActive (false);
 		battle.waitRoomScreen = wait;
 
-		// On the map menu: ready before the match, waiting for the opponent, give up during it.
+		// On the map menu: ready before the match, waiting for the opponent, give up (not back) during it.
 		battle.start = ui<Image> (menus.mapMenu, "BattleStart").gameObject;
 		button (battle.start, "ReadyButton", "ready", b, "ready");
 		battle.start.SetActive (false);
@@ -29,6 +31,7 @@ public static partial class GameScene {
 		battle.waiting_start.SetActive (false);
 		ShowHideMultiplayer giveUp = ui<ShowHideMultiplayer> (menus.mapMenu, "BattleGiveUp");
 		giveUp.battle = true;
+		giveUp.normal = new GameObject[] { menus.mapMenu.GetComponentInChildren<BackButton> (true).gameObject };
 		giveUp.multiplayer = new GameObject[] { button (giveUp.gameObject, "GiveUpButton", "give_up", b, "giveUp") };
 
 		MapScreen screen = menus.mapMenu.GetComponent<MapScreen> ();

@@ -33,7 +33,7 @@ public static partial class GameScene {
 		find.contentArea = ui<GridLayoutGroup> (ui<ScrollRect> (find.gameObject, "PlayersScroll").gameObject, "PlayersList").transform;
 		GameObject row = prefab ("DataCloudItem");
 		row.AddComponent<RectTransform> ();
-		row.AddComponent<Button> ().targetGraphic = row.AddComponent<Image> ();
+		row.AddComponent<Image> ();
 		find.itemBase = row.AddComponent<DataCloudItem> ();
 		find.itemBase.nameText = text (row, "PlayerName", "");
 	}

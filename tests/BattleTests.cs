@@ -21,7 +21,14 @@ public class BattleTests
     [Fact]
     public void LoopbackBattleEndsInDrawAndReturnsToMainMenu()
     {
+        Game.Start();
+        Game.FinishTutorial();
+        Press("BattleButton");
+        Game.Wait(2.5f);
+        Assert.True(GameObject.Find("MapMenu").activeInHierarchy);
+
         StartWithCastle();
+        Game.Do(() => Globals.castles.get().floors[0].GetComponentInChildren<TileMapLayer>(true).placeObject(Object.Instantiate(ItemsAttrs.get("Bed").o).GetComponent<TileObject>(), 1, 2, 0));
         Press("BattleButton");
         Assert.Contains(TextLang.get("waiting_players"), Game.Screen());
         Game.Wait(0.15f);
@@ -32,6 +39,7 @@ public class BattleTests
         Assert.Equal("Opponent", Game.Label("OpponentName"));
         Assert.NotEqual("", Game.Label("YouName"));
         Assert.StartsWith("Time: ", Game.Label("BattleTime"));
+        Assert.DoesNotContain(TextLang.get("no_monsters"), Game.Screen());
         Press("ReadyButton");
         Game.Wait(0.2f);
         Game.Do(() => Battle.addFishValue(50));

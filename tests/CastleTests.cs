@@ -159,6 +159,9 @@ public class CastleTests
         Assert.True(Layer(1).GetComponent<EditableLayer>().enabled);
         DragItem("Plant", Cell(1, 1));
         Assert.Equal("Plant", Layer(1).getObject(1, 1).name);
+        Game.Do(() => Object.FindObjectsOfType<FloorButton>().First(b => b.i == 0).select());
+        Game.Do(() => Manager.get().OnPointerClick(new PointerEventData(EventSystem.current) { position = Cell(3, 4) }));
+        Assert.Same(bed, Manager.get().getSelect());
 
         Game.Restart();
         bed = Layer(0).getObject(3, 4);
