@@ -33,13 +33,16 @@ public class CastleViewManager : MonoBehaviour {
 		CastleValues v= CastleAttrs.get (name);
 		screen.SetActive (true);
 		image.sprite = v.sprite;
-		nameText.text = v.showName;
+		nameText.text = TextLang.get (v.showName);
 		floorsText.text = TextLang.get ("floors") + ": " + v.floors;
 		capacityText.text = TextLang.get ("fish_boat_limit") + ": " + v.capacity;
 		moneyView.Build (v.isSpecial, v.value);
 		starsView.Build (v.stars);
 		// Buy controls appear only for castles not yet owned, and never in multiplayer view mode.
 		buyView.SetActive (!v.avalible && !MultiplayerSocial.instance.isView());
+		// Only the button of the castle's own currency.
+		buyMoneyView.SetActive (!v.isSpecial);
+		buyCoinsView.SetActive (v.isSpecial);
 		availView.SetActive (v.avalible);
 	}
 

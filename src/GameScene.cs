@@ -28,6 +28,8 @@ public static partial class GameScene {
 
 		GameObject globalsObj = root ("Globals");
 		globals = globalsObj.AddComponent<Globals> ();
+		// The forced language ("en", "pt"), empty for the default.
+		globals.forceLang = Environment.GetEnvironmentVariable ("GAME_LANG") ?? "";
 		SecurePrefs prefs = root ("SecurePrefs").AddComponent<SecurePrefs> ();
 		Values values = root ("Values").AddComponent<Values> ();
 		values.itemValueFactor = 1;
@@ -100,6 +102,10 @@ public static partial class GameScene {
 		menus.playersMenu = menu ("PlayersMenu", "players", false, false, false, "goMainMenu");
 		MyCastleButton world = ui<MyCastleButton> (menus.mainMenu, "MyCastleButton");
 		world.button = button (world.gameObject, "WorldButton", "world_map", world.gameObject, "go");
+		button (menus.mainMenu, "ShopButton", "shop", menuManager, "goShopMenu");
+		MyCastleButton mine = ui<MyCastleButton> (menus.mainMenu, "MyCastleView");
+		mine.button = button (mine.gameObject, "CastleButton", "my_castle", menuManager, "goMyBoatMenu");
+		button (menus.mainMenu, "MonstersButton", "monsters", menuManager, "goFishsMenu");
 		menus.shopSwap = swap (menus.shopMenu, "ShopSwap", "castles", "bed", "living_room", "kitchen", "bathroom", "others", "gems");
 		menus.monsterSwap = swap (menus.monstersMenu, "MonsterSwap", "baits", "weapons", "monsters");
 
@@ -115,7 +121,7 @@ public static partial class GameScene {
 		msgGo.text = text (msgGo.screen, "MsgGoText", "");
 		LoadingManager loading = ui<LoadingManager> (canvas, "LoadingManager");
 		loading.view = overlay (loading.gameObject, "LoadingView");
-		text (loading.view, "LoadingText", TextLang.get ("loading"));
+		langText (loading.view, "LoadingText", "loading");
 		NickNameManager nick = ui<NickNameManager> (canvas, "NickNameManager");
 		nick.view = ui<Image> (nick.gameObject, "NickView").gameObject;
 		nick.name = text (nick.view, "NickName", "");
@@ -140,6 +146,9 @@ public static partial class GameScene {
 		tutorial.text = text (tutorial.screen, "TutorialText", "");
 		tutorial.nextButton = button (tutorial.screen, "NextButton", "next", tutorial.gameObject, "nextStep");
 		tutorial.background = ui<Image> (tutorial.gameObject, "TutorialBackground").gameObject;
+		// Hidden until a step shows them.
+		tutorial.screen.SetActive (false);
+		tutorial.background.SetActive (false);
 		tutorial.manager = manager;
 		tutorial.steps = new Step[] { step ("tutorial_welcome"), step ("tutorial_castle") };
 		button (tutorial.screen, "SkipButton", "skip", tutorial.gameObject, "Yes");
@@ -248,7 +257,7 @@ public static partial class GameScene {
 		s.freeCoin = freeCoin;
 		s.nickName = nickName;
 		s.mainScreen = mainScreen;
-		text (s.gameObject, name + "Title", TextLang.get (title));
+		langText (s.gameObject, name + "Title", title);
 		if (back != null) {
 			button (s.gameObject, name + "Back", "back", menuManager, back).AddComponent<BackButton> ();
 		}
@@ -259,11 +268,17 @@ public static partial class GameScene {
 		SwapMenu s = ui<SwapMenu> (parent, name);
 		s.menus = new GameObject[pages.Length];
 		s.buttons = new SwapButton[pages.Length];
+		// A page's exit animation ends by hiding the page.
+		AnimationClip exit = new AnimationClip ();
+		exit.name = "SwapExit";
+		exit.AddEvent (new AnimationEvent { time = 0.05f, functionName = "disable" });
+		RuntimeAnimatorController controller = new RuntimeAnimatorController { animationClips = new AnimationClip[] { exit } };
 		for (int i = 0; i < pages.Length; i++) {
 			s.menus [i] = ui<ScrollRect> (s.gameObject, name + "Page" + i).gameObject;
-			s.menus [i].AddComponent<Animator> ();
+			s.menus [i].AddComponent<Disable> ();
+			s.menus [i].AddComponent<Animator> ().runtimeAnimatorController = controller;
 			s.menus [i].GetComponent<ScrollRect> ().content = ui<GridLayoutGroup> (s.menus [i], "Content").GetComponent<RectTransform> ();
-			text (s.menus [i], name + "Page" + i + "Title", TextLang.get (pages [i]));
+			langText (s.menus [i], name + "Page" + i + "Title", pages [i]);
 			s.buttons [i] = button (s.gameObject, name + "Button" + i, pages [i], s.gameObject, "set", i).AddComponent<SwapButton> ();
 			s.buttons [i].selectImage = ui<Image> (s.buttons [i].gameObject, "Select").gameObject;
 			s.buttons [i].deselectImage = ui<Image> (s.buttons [i].gameObject, "Deselect").gameObject;
@@ -286,7 +301,7 @@ public static partial class GameScene {
 		Button b = ui<Button> (parent, name);
 		b.targetGraphic = b.gameObject.AddComponent<Image> ();
 		if (label != "") {
-			text (b.gameObject, name + "Text", TextLang.get (label));
+			langText (b.gameObject, name + "Text", label);
 		}
 		b.onClick.AddListener (() => {
 			if (arg == null) {
@@ -301,6 +316,15 @@ public static partial class GameScene {
 	static Text text (GameObject parent, string name, string s) {
 		Text t = ui<Text> (parent, name);
 		t.text = s;
+		return t;
+	}
+
+	/// <summary>
+	/// A fixed label: the text of a language key, following the loaded language.
+	/// </summary>
+	static Text langText (GameObject parent, string name, string key) {
+		Text t = text (parent, name, TextLang.get (key));
+		t.gameObject.AddComponent<TextLangUI> ().keyName = key;
 		return t;
 	}
 

@@ -25,7 +25,7 @@ public static partial class GameScene {
 		button (battle.start, "ReadyButton", "ready", b, "ready");
 		battle.start.SetActive (false);
 		battle.waiting_start = ui<Image> (menus.mapMenu, "BattleWaitingStart").gameObject;
-		text (battle.waiting_start, "BattleWaitingText", TextLang.get ("waiting_players"));
+		langText (battle.waiting_start, "BattleWaitingText", "waiting_players");
 		battle.waiting_start.SetActive (false);
 		ShowHideMultiplayer giveUp = ui<ShowHideMultiplayer> (menus.mapMenu, "BattleGiveUp");
 		giveUp.battle = true;
@@ -42,9 +42,9 @@ public static partial class GameScene {
 
 		MultiplayerEndScreen end = ui<MultiplayerEndScreen> (canvas, "MultiplayerEndScreen");
 		ui<Image> (end.gameObject, "EndBackground");
-		end.win = text (end.gameObject, "EndWin", TextLang.get ("battle_win")).gameObject;
-		end.lose = text (end.gameObject, "EndLose", TextLang.get ("battle_lose")).gameObject;
-		end.draw = text (end.gameObject, "EndDraw", TextLang.get ("battle_draw")).gameObject;
+		end.win = langText (end.gameObject, "EndWin", "battle_win").gameObject;
+		end.lose = langText (end.gameObject, "EndLose", "battle_lose").gameObject;
+		end.draw = langText (end.gameObject, "EndDraw", "battle_draw").gameObject;
 		end.totalView = ui<RectTransform> (end.gameObject, "EndTotal").gameObject;
 		end.totalText = text (end.totalView, "EndTotalText", "");
 		end.youScoreText = text (end.gameObject, "EndYouScore", "");

@@ -118,8 +118,8 @@ public static partial class GameScene {
 		HuntCabinUI cabinUI = ui<HuntCabinUI> (m.UIArea.gameObject, "HuntCabinUI");
 		cabinUI.all = true;
 		cabinUI.bar = ui<Image> (cabinUI.gameObject, "HuntCabinBar").gameObject;
-		cabinUI.fullText = text (cabinUI.gameObject, "HuntCabinFull", TextLang.get ("full")).gameObject;
-		cabinUI.noMonstersText = text (cabinUI.gameObject, "HuntCabinNoMonsters", TextLang.get ("no_monsters")).gameObject;
+		cabinUI.fullText = langText (cabinUI.gameObject, "HuntCabinFull", "full").gameObject;
+		cabinUI.noMonstersText = langText (cabinUI.gameObject, "HuntCabinNoMonsters", "no_monsters").gameObject;
 		cabinUI.gameObject.SetActive (false);
 		m.UIObjects = new TileObjectUI[] { cabinUI };
 
@@ -458,11 +458,11 @@ public static partial class GameScene {
 
 		button (s, "BattleClick", "attack", c.gameObject, "click");
 		c.win = ui<Image> (s, "BattleWin").gameObject;
-		text (c.win, "BattleWinText", TextLang.get ("win"));
+		langText (c.win, "BattleWinText", "win");
 		c.loose = ui<Image> (s, "BattleLose").gameObject;
-		text (c.loose, "BattleLoseText", TextLang.get ("lose"));
+		langText (c.loose, "BattleLoseText", "lose");
 		c.record = ui<Image> (s, "BattleRecord").gameObject;
-		text (c.record, "BattleRecordText", TextLang.get ("record"));
+		langText (c.record, "BattleRecordText", "record");
 		c.lendMusic = ui<AudioSource> (c.gameObject, "LendMusic").gameObject.AddComponent<SoundFade> ();
 
 		// Power-ups: boost (0), slow (1), exhaust (2).

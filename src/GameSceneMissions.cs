@@ -19,7 +19,7 @@ public static partial class GameScene {
 		// Roulette: sixteen slots of coins, a spin for coins or for a video.
 		RouletteScreen roulette = ui<RouletteScreen> (canvas, "RouletteScreen");
 		roulette.screen = overlay (roulette.gameObject, "RouletteView");
-		text (roulette.screen, "RouletteTitle", TextLang.get ("roulette"));
+		langText (roulette.screen, "RouletteTitle", "roulette");
 		roulette.roulette = ui<Image> (roulette.screen, "Wheel");
 		roulette.roulette.sprite = blank;
 		roulette.buttons = ui<RectTransform> (roulette.screen, "RouletteButtons").gameObject;
@@ -130,7 +130,7 @@ public static partial class GameScene {
 		// The discovery screen, the catch notices and the prices.
 		MonsterFoundManager found = ui<MonsterFoundManager> (canvas, "MonsterFoundManager");
 		found.screen = overlay (found.gameObject, "MonsterFoundView");
-		text (found.screen, "MonsterFoundTitle", TextLang.get ("new_monster"));
+		langText (found.screen, "MonsterFoundTitle", "new_monster");
 		found.monsterView = monsterView (found.screen, "MonsterFound");
 		GameObject foundView = found.screen;
 		ui<Button> (found.screen, "MonsterFoundOk").onClick.AddListener (() => foundView.SetActive (false));

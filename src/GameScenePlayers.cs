@@ -18,7 +18,7 @@ public static partial class GameScene {
 		// The nickname screen, opened by MultiplayerSocial after the social_desc message.
 		PlayerCreateScreen create = ui<PlayerCreateScreen> (canvas, "PlayerCreateScreen");
 		ui<Image> (create.gameObject, "PlayerCreateBackground");
-		text (create.gameObject, "PlayerCreateTitle", TextLang.get ("players"));
+		langText (create.gameObject, "PlayerCreateTitle", "players");
 		create.nickInput = ui<InputField> (create.gameObject, "NickInput");
 		button (create.gameObject, "NickConfirm", "ok", create.gameObject, "confirm");
 		button (create.gameObject, "NickCancel", "cancel", create.gameObject, "cancel");

@@ -20,6 +20,9 @@ public static partial class GameScene {
 		}
 		Resources.Load<ItemValues> ("Objects/Objects/Stove").minRank = 2;
 
+		// The shop menu's hint.
+		menus.shopMenu.AddComponent<ShopMenuManager> ();
+
 		// Castles page.
 		List<string> castles = new List<string> ();
 		foreach (CastleValues c in castleAttrs.castlesAttrs) {
@@ -49,7 +52,7 @@ public static partial class GameScene {
 			w.weaponView.dayText = text (w.weaponView.gameObject, "WeaponDay" + i, "");
 			w.weaponView.nightText = text (w.weaponView.gameObject, "WeaponNight" + i, "");
 			w.moneyView = shopPrice (w.gameObject, "WeaponPrice" + i);
-			w.availableView = text (w.gameObject, "WeaponOwned" + i, TextLang.get ("owned")).gameObject;
+			w.availableView = langText (w.gameObject, "WeaponOwned" + i, "owned").gameObject;
 			w.buyButton = button (w.gameObject, "WeaponBuy" + i, "buy", w.gameObject, "buy");
 			shopLock (w.gameObject);
 		}
@@ -84,7 +87,7 @@ public static partial class GameScene {
 		view.buyView = ui<RectTransform> (view.screen, "CastleViewBuy").gameObject;
 		view.buyMoneyView = button (view.buyView, "CastleViewBuyCoins", "buy", view.gameObject, "buyWithMoney");
 		view.buyCoinsView = button (view.buyView, "CastleViewBuyGems", "buy", view.gameObject, "buyWithCoins");
-		view.availView = text (view.screen, "CastleViewOwned", TextLang.get ("owned")).gameObject;
+		view.availView = langText (view.screen, "CastleViewOwned", "owned").gameObject;
 
 		// The rank view, opened from the rank in the heads-up.
 		ClassViewManager cls = ui<ClassViewManager> (canvas, "ClassViewManager");
@@ -97,8 +100,8 @@ public static partial class GameScene {
 		cls.fillBar.gameObject.AddComponent<LayoutElement> ();
 		cls.fillText = text (cls.fillBar.gameObject, "ClassFillText", "");
 		cls.emptyText = text (bar, "ClassEmptyText", "");
-		cls.xpView = text (cls.screen, "ClassXp", TextLang.get ("xp_hint")).gameObject;
-		cls.maxRankView = text (cls.screen, "ClassMaxRank", TextLang.get ("max_rank")).gameObject;
+		cls.xpView = langText (cls.screen, "ClassXp", "xp_hint").gameObject;
+		cls.maxRankView = langText (cls.screen, "ClassMaxRank", "max_rank").gameObject;
 		cls.barView = ui<BarView> (cls.screen, "ClassBarView");
 		cls.barView.mask = ui<RectMask2D> (cls.barView.gameObject, "Mask");
 		cls.barView.fill = ui<Image> (cls.barView.mask.gameObject, "Fill");
@@ -140,7 +143,7 @@ public static partial class GameScene {
 		c.moneyView = shopPrice (o, "Price");
 		c.starsView = shopXp (o, "Xp");
 		c.buyView = ui<RectTransform> (o, "Buy").gameObject;
-		c.avalibleView = text (o, "Owned", TextLang.get ("owned")).gameObject;
+		c.avalibleView = langText (o, "Owned", "owned").gameObject;
 		c.floorsText = text (o, "Floors", "");
 		c.limitText = text (o, "Limit", "");
 		shopLock (o);

@@ -56,7 +56,8 @@ public static partial class GameScene {
 		TutorialManager tutorial = canvas.GetComponentInChildren<TutorialManager> (true);
 		List<Step> steps = new List<Step> (tutorial.steps);
 		Step castle = steps [steps.Count - 1];
-		castle.onlyActive = menus.shopMenu;
+		// The step starts on the main menu: its shop button stays, the shop's own buttons are not shown yet.
+		castle.onlyActive = System.Array.Find (menus.mainMenu.GetComponentsInChildren<Button> (true), b => b.name == "ShopButton").gameObject;
 		if (castleAttrs.castlesAttrs.Length > 0) {
 			castle.waitMode = 2;
 			castle.waitCastle = castleAttrs.castlesAttrs [0].name;
@@ -78,6 +79,8 @@ public static partial class GameScene {
 		Step mine = step ("tutorial_my_castle");
 		mine.waitMode = 1;
 		mine.waitActive = menus.myCastleMenu;
+		// It starts in the shop: its Back button leads to the main menu's castle button.
+		mine.onlyActive = menus.shopMenu;
 		steps.Add (mine);
 		if (item != null) {
 			Step select = step ("tutorial_select");

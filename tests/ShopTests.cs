@@ -35,6 +35,12 @@ public class ShopTests
 
     static string Msg() => Game.Label("MsgText");
 
+    static void Page(int i)
+    {
+        Game.Do(() => GameObject.Find("ShopSwapButton" + i).GetComponent<UnityEngine.UI.Button>().onClick.Invoke());
+        Game.Wait(0.2f);
+    }
+
     [Fact]
     public void CoinsCountUpWithSeparatorsAndGemsTradeForCoins()
     {
@@ -160,6 +166,13 @@ public class ShopTests
         Tap("Bed", "add");
         Assert.Equal(1, ItemsAttrs.get("Bed").count);
         Assert.Equal(11700, Money.get());
+        // Two page switches in one visit: each page shows alone.
+        Page(3);
+        Assert.Contains("A stove to cook on.", Game.Screen());
+        Assert.DoesNotContain("A bed for a good night.", Game.Screen());
+        Page(6);
+        Assert.Contains("Watch a video for gems", Game.Screen());
+        Assert.DoesNotContain("A stove to cook on.", Game.Screen());
         Game.Do(() => PremiumMoney.add(20));
         OpenShop(5);
         // The statue's limit is the rank's number; it gives 30 XP.
@@ -184,6 +197,9 @@ public class ShopTests
         Assert.Equal("Not enough coins", Msg());
         Assert.False(CastleAttrs.get("Keep").avalible);
         Game.Send("CastleViewManager", "show", "Palace");
+        // The view names the castle and shows only the buy button of its currency (gems).
+        Assert.Equal("Palace", Game.Label("CastleViewName"));
+        Assert.Null(GameObject.Find("CastleViewBuyCoins"));
         Game.Send("CastleViewManager", "buyWithCoins");
         Assert.Equal("Not enough gems", Msg());
         Assert.Equal(19, PremiumMoney.get());

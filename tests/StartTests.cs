@@ -22,6 +22,12 @@ public class StartTests
     {
         Game.Start();
         Game.FinishTutorial();
+        // The shop's hint (a 1 in 5 roll a visit, once) goes to the gems page.
+        for (int i = 0; i < 60 && GameObject.Find("MsgGoScreen") == null; i++) { Game.Send("MenuManager", "goShopMenu"); Game.Wait(1); }
+        Assert.Equal("Buy it in the shop", Game.Label("MsgGoText"));
+        Game.Send("MsgGoManager", "go");
+        Game.Wait(1);
+        Assert.Contains("Watch a video for gems", Game.Screen());
         Game.Send("MenuManager", "goDirect", "2,1,0.5");
         Game.Wait(1);
         Assert.Contains("Shop", Game.Screen());

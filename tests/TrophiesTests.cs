@@ -182,6 +182,9 @@ public class TrophiesTests
         Game.Do(() => SmartLocalization.LanguageManager.Instance.ChangeLanguage("pt"));
         Assert.Equal("Música", Game.Label("MusicLabel"));
         Assert.Equal("Idioma", Game.Label("LanguageLabel"));
+        Assert.Equal("Opções", Game.Label("OptionsMenuTitle"));
+        foreach (string line in Resources.Load<TextAsset>("Localization/Language.en").text.Split('\n').Where(l => l.Contains('=') && !l.StartsWith("#")))
+            Assert.NotNull(TextLang.get(line.Split('=')[0]));
         Game.Do(() => SmartLocalization.LanguageManager.Instance.ChangeLanguage("en"));
         Tap("MoreGamesButton");
         Assert.Contains("Coming soon!", Game.Screen());

@@ -326,15 +326,25 @@ namespace UnityEngine
         public bool IsName(string name) => state == name;
     }
 
+    // The controller's clips, a state playing the clip of its name.
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
     // Play records the state; every state is one second long and its normalizedTime grows with
-    // Time.deltaTime * speed (the default state is "").
+    // Time.deltaTime * speed (the default state is ""). A state with a clip fires the clip's events
+    // through SendMessage after every script's Update, as Animation does. As in Unity, a disabled
+    // Animator goes back to the default state.
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         string state = "";
         float time;
+        int next;
 
         public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
@@ -342,6 +352,7 @@ namespace UnityEngine
             if (stateName == state && float.IsNegativeInfinity(normalizedTime)) return;
             state = stateName;
             time = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime;
+            next = 0;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state, normalizedTime = time };
@@ -350,6 +361,21 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; }
 
         void Update() { time += Time.deltaTime * speed; }
+
+        void OnDisable() { state = ""; time = 0; }
+
+        void LateUpdate()
+        {
+            AnimationClip clip = runtimeAnimatorController == null ? null : Array.Find(runtimeAnimatorController.animationClips, c => c.name == state);
+            if (clip == null) return;
+            string s = state;
+            AnimationEvent[] evs = clip.events;
+            while (next < evs.Length && evs[next].time <= time)
+            {
+                gameObject.SendMessage(evs[next++].functionName, SendMessageOptions.DontRequireReceiver);
+                if (s != state || !isActiveAndEnabled) return;
+            }
+        }
     }
 
     public class AnimationEvent
