@@ -27,7 +27,12 @@ public static partial class GameScene {
 		castleAttrs.castlesAttrs = new CastleValues[] {
 			castlePrefab ("Tower", 0, 5000, false, 0, false, new int[] { 1, 1 }, 8),
 			castlePrefab ("Keep", 1, 9000, false, 0, false, new int[] { 1, 2 }, 12),
-			castlePrefab ("Palace", 2, 20, true, 0, true, new int[] { 1, 1 }, 16)
+			castlePrefab ("Palace", 2, 20, true, 0, true, new int[] { 1, 1 }, 16),
+			castlePrefab ("Manor", 3, 12000, false, 0, false, new int[] { 1, 1 }, 10),
+			castlePrefab ("Fort", 4, 15000, false, 0, false, new int[] { 1, 2 }, 12),
+			castlePrefab ("Bastion", 5, 40, true, 0, false, new int[] { 1, 2 }, 14),
+			castlePrefab ("Fortress", 6, 25000, false, 0, true, new int[] { 1, 2 }, 18),
+			castlePrefab ("Citadel", 7, 60, true, 0, true, new int[] { 2, 2 }, 20)
 		};
 		List<string> pre = new List<string> (data.floorsPreNames);
 		pre.AddRange (floorPreNames);

@@ -190,10 +190,11 @@ public static partial class GameScene {
 
 	/// <summary>
 	/// A 2x2 hunt cabin under Resources "Objects/Objects/NAME", catching on the 4x4 area around it,
-	/// full in a minute.
+	/// full in a minute. Its priority is below the spawns' (monsters 10, containers 5), so they
+	/// cannot take its cells; it has no collider, so a tap selects it through the map layer.
 	/// </summary>
 	static void cabin (string name, int rarity, bool coins, int value) {
-		TileObject t = tile (name, 2, 2, 20);
+		TileObject t = tile (name, 2, 2, 1, false);
 		t.canMove = true;
 		t.canChangeColor = false;
 		ItemValues v = t.gameObject.AddComponent<ItemValues> ();

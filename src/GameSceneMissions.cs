@@ -53,7 +53,8 @@ public static partial class GameScene {
 		};
 		npc.missions [2].specialMonster = "Troll";
 		npc.missions [2].specialMonsterName = "Old Troll";
-		npc.missions [2].specialMonsterBoost = 5;
+		// 5-8 against the Bow's 4-8: won with the Boost power-up (6-10), harder than the Troll's 3-6.
+		npc.missions [2].specialMonsterBoost = 2;
 		globals._npcs.npcs = new NPC[] { npc };
 
 		// The mission dialog.

@@ -33,7 +33,7 @@ public class HuntingTests
     }
 
     /// <summary>Clicks when the player's bar is above (win) or below (lose) the monster's, until the battle ends.</summary>
-    static void Fight(bool win)
+    internal static void Fight(bool win)
     {
         var c = Game.Find<MonsterCatchManager>();
         for (int i = 0; i < 400 && c.screen.activeSelf; i++)
@@ -262,6 +262,9 @@ public class HuntingTests
         return Objects().getObjects().Select(o => o.GetComponent<HuntCabinObject>()).Single(h => h != null);
     }
 
+    /// <summary>A tap on the map at a world point, through the map menu's Manager.</summary>
+    static void TapMap(Vector3 at) => Game.Do(() => GameObject.Find("MapManager").GetComponent<Manager>().OnPointerClick(new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(at) }));
+
     static float Bar() => Object.FindObjectsOfType<HuntCabinUI>().Single(u => u.gameObject.activeInHierarchy).bar.transform.localScale.x;
 
     [Fact]
@@ -276,7 +279,11 @@ public class HuntingTests
         Game.Wait(0.1f);
         Assert.InRange(Bar(), 0.49f, 0.55f);
         Assert.False(GameObject.Find("UnloadButton") != null && GameObject.Find("UnloadButton").activeInHierarchy);
+        // Two minutes of spawns leaves it standing; after a tap elsewhere a tap on it selects it again.
+        Game.Wait(120);
         cabin.t = DateTime.Now.AddSeconds(-61);
+        TapMap(cabin.transform.position + Vector3.right * 20);
+        TapMap(cabin.transform.position);
         Game.Wait(0.1f);
         Assert.Contains(TextLang.get("full"), Game.Screen());
         Assert.True(GameObject.Find("UnloadButton").activeInHierarchy);

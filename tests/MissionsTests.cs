@@ -145,8 +145,19 @@ public class MissionsJobTests
         Catch("Wolf", 1, 1.6f);
         Assert.True(fixedOnes[1].valid());
         Assert.False(fixedOnes[2].valid());
-        Game.Do(() => SecurePrefs.instance.set("SpecialMonsterColected: Old Troll", 1));
+        // The Old Troll, won with the Bow and the power-ups, completes mission 3; mission 4 follows.
+        Game.Do(() => { npcs.npcs[0].actualMission = 2; npcs.npcs[0].accept = true; Globals.weapons.weapons[2].available = true; Globals.weapons.actual = 2; MenuManager.instance.goMapMenu("Forest"); });
+        Game.Wait(2);
+        Game.Do(() => MonsterCatchManager.startHunt("Troll"));
+        Game.Wait(1.2f);
+        foreach (var p in new[] { "Boost", "Slow", "Exhaust" }) { ItemsAttrs.get(p).count = 1; Game.Send("Powerup" + p, "use"); }
+        HuntingTests.Fight(true);
         Assert.True(fixedOnes[2].valid());
+        Game.Send("NPC", "OnClick");
+        Game.Send("Dialog", "complete");
+        Game.Send("RewardScreen", "hide");
+        Game.Send("NPC", "OnClick");
+        Assert.Equal("Bats in the tower", Game.Label("MissionName"));
         fixedOnes[3].missionWeapon = 2;
         Catch("Bat", 3);
         Assert.False(fixedOnes[3].valid());

@@ -245,7 +245,7 @@ public class ShopTests
         Assert.Equal(new[] { "Boost", "Slow", "Exhaust", "Plant", "UncommonBait", "HuntCabin", "RareBait", "EpicBait", "CoinCabin", "RedDragon", "GoldenStatue", "BlueDragon" }, names);
         OpenShop(0);
         names = Entry("Tower").transform.parent.GetComponentsInChildren<CastleItem>().Select(i => i.name).ToArray();
-        Assert.Equal(new[] { "Tower", "Keep", "Palace" }, names);
+        Assert.Equal(new[] { "Tower", "Keep", "Palace", "Manor", "Fort", "Bastion", "Fortress", "Citadel" }, names);
         // The castle choice sorts by the bare value, the castle editor's items put gems last.
         Assert.True(Order<CastleSelectItem>("Palace") < Order<CastleSelectItem>("Tower"));
         Assert.True(Order<CastleSelectItem>("Tower") < Order<CastleSelectItem>("Keep"));

@@ -19,21 +19,7 @@ public class TrophiesTests
         return w.ToString();
     }
 
-    /// <summary>The scene's castle i, or a new one when the scene has fewer (content from elsewhere).</summary>
-    static CastleValues Castle(int i)
-    {
-        var attrs = CastleAttrs.attrs;
-        while (attrs.castlesAttrs.Length <= i)
-        {
-            var c = new GameObject("TestCastle" + attrs.castlesAttrs.Length).AddComponent<CastleValues>();
-            c.name = c.gameObject.name;
-            c.id = 100 + attrs.castlesAttrs.Length;
-            attrs.castlesAttrs = attrs.castlesAttrs.Append(c).ToArray();
-        }
-        return attrs.castlesAttrs[i];
-    }
-
-    static void Own(int castles) { for (int i = 0; i < castles; i++) Castle(i).avalible = true; }
+    static void Own(int castles) { for (int i = 0; i < castles; i++) CastleAttrs.attrs.castlesAttrs[i].avalible = true; }
 
     static void Tap(string button) => Game.Do(() => GameObject.Find(button).GetComponent<Button>().onClick.Invoke());
 
@@ -142,7 +128,7 @@ public class TrophiesTests
         var tutorial = Game.Find<TutorialManager>();
         GameObject shown = new GameObject("Shown");
         shown.SetActive(false);
-        CastleValues castle = Castle(0);
+        CastleValues castle = CastleAttrs.attrs.castlesAttrs[0];
         var item = new GameObject("TestItem");
         item.AddComponent<ItemValues>();
         Resources.register("Objects/Objects/TestItem", item);
