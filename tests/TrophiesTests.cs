@@ -171,6 +171,8 @@ public class TrophiesTests
         Assert.Equal("Opções", Game.Label("OptionsMenuTitle"));
         foreach (string line in Resources.Load<TextAsset>("Localization/Language.en").text.Split('\n').Where(l => l.Contains('=') && !l.StartsWith("#")))
             Assert.NotNull(TextLang.get(line.Split('=')[0]));
+        foreach (string group in new[] { "Items", "Monsters", "Quests" })
+            Assert.NotNull(Resources.Load<TextAsset>(group + "-pt"));
         Game.Do(() => SmartLocalization.LanguageManager.Instance.ChangeLanguage("en"));
         Tap("MoreGamesButton");
         Assert.Contains("Coming soon!", Game.Screen());
