@@ -59,15 +59,18 @@ public class AdsManager : MonoBehaviour {
 			request = new AdRequest.Builder().Build();
 		}
 		
-		// The handlers are added again on every load, so each event reaches the handlers once per
-		// earlier load.
+		// The handlers are removed before they are added, so each load leaves them added once.
 		rewardVideo.LoadAd(request, id);
 		
+		rewardVideo.OnAdRewarded -= HandleReward;
 		rewardVideo.OnAdRewarded += HandleReward;
 		
+		rewardVideo.OnAdClosed -= HandleCancel;
 		rewardVideo.OnAdClosed += HandleCancel;
+		rewardVideo.OnAdLeavingApplication -= HandleCancel;
 		rewardVideo.OnAdLeavingApplication += HandleCancel;
 		// Close, leaving the app and load failure all lead to a reload on the next Update.
+		rewardVideo.OnAdFailedToLoad -= HandleCancel;
 		rewardVideo.OnAdFailedToLoad += HandleCancel;
 	}
 	

@@ -149,6 +149,7 @@ public class Analytics : MonoBehaviour {
 			try{
 				Parameter[] l ={
 				new Parameter(FirebaseAnalytics.ParameterVirtualCurrencyName, "Coins"),
+				new Parameter(FirebaseAnalytics.ParameterItemName, name),
 				new Parameter(FirebaseAnalytics.ParameterValue,coins)
 			};
 				FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventSpendVirtualCurrency, l);
@@ -156,6 +157,7 @@ public class Analytics : MonoBehaviour {
 				
 			}
 			UnityEngine.Analytics.Analytics.CustomEvent("Spent_Coins", new Dictionary<string, object> {
+				{ "name", name },
 				{ "value", coins }
 			});
 			}
@@ -166,6 +168,7 @@ public class Analytics : MonoBehaviour {
 			try{
 				Parameter[] l ={
 				new Parameter(FirebaseAnalytics.ParameterVirtualCurrencyName, "Gems"),
+				new Parameter(FirebaseAnalytics.ParameterItemName, name),
 				new Parameter(FirebaseAnalytics.ParameterValue,coins)
 			};
 				FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventSpendVirtualCurrency, l);
@@ -173,6 +176,7 @@ public class Analytics : MonoBehaviour {
 				
 			}
 			UnityEngine.Analytics.Analytics.CustomEvent("Spent_Gems", new Dictionary<string, object> {
+				{ "name", name },
 				{ "value", coins }
 			});
 			}
@@ -234,7 +238,7 @@ public class Analytics : MonoBehaviour {
 	{
 		if (valid ()) {
 			try{
-				FirebaseAnalytics.SetCurrentScreen("Screen",null);
+				FirebaseAnalytics.SetCurrentScreen(a,null);
 			}catch(Exception e) {
 				
 			}

@@ -18,10 +18,10 @@ public class AutoGridLayout : MonoBehaviour {
 		g.padding.bottom = verticalSpace;
 
 		// Fits as many cells per row as the width allows and spreads the spare width into the
-		// gaps. With only one cell per row, n-1 is zero and the division gives infinity.
+		// gaps. With only one cell per row there is no gap to spread it into.
 		float usable = r.rect.width - space * 2;
 		n = (int) ( usable / g.cellSize.x);
-		g.spacing = new Vector2((usable - n*g.cellSize.x)/(n-1), g.spacing.y);
+		g.spacing = new Vector2(n > 1 ? (usable - n*g.cellSize.x)/(n-1) : 0, g.spacing.y);
 	}
 
 	void Update () {

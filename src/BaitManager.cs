@@ -24,7 +24,7 @@ public class BaitManager : MonoBehaviour {
 		if (actual != null) {
 			// This is the time left until the end time. For example, 90 s left shows "1:30".
 			TimeSpan t1=(t0.Subtract(DateTime.Now));
-			timeText.text = t1.Minutes+":"+t1.Seconds;
+			timeText.text = t1.Minutes+":"+t1.Seconds.ToString("00");
 			if(t1.TotalSeconds<=0)
 			{
 				actual=null;

@@ -74,8 +74,8 @@ public class Blur : MonoBehaviour
     {
         CanvasGroup g = getFree();
 
-        Image[] t = g.GetComponentsInChildren<Image>();
-        Image[] v = o.GetComponentsInChildren<Image>();
+        Image[] t = g.GetComponentsInChildren<Image>(true);
+        Image[] v = o.GetComponentsInChildren<Image>(true);
 
         for (int i = 0; i < t.Length; i++)
         {

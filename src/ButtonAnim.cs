@@ -30,7 +30,7 @@ public class ButtonAnim : MonoBehaviour, IPointerClickHandler
                 f = 2 - f;
             }
             transform.localScale = Vector3.Lerp(startScale, Vector3.one * toSize, f);
-            if (f > 2)
+            if (t > duration * 2)
             {
                 anim = false;
             }

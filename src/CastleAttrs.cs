@@ -16,7 +16,7 @@ public class CastleAttrs : SaveLoad {
 		if(!attrs.loaded){
 			attrs.load();
 		}
-		if(!castlesHash.ContainsKey(name)){
+		if(castlesHash.Count == 0){
 			for (int i = 0; i < attrs.castlesAttrs.Length; i++) {
 				var c = attrs.castlesAttrs[i];
 				// Castles flagged noStars always get 0 stars.

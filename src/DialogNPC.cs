@@ -69,7 +69,7 @@ public class DialogNPC : MonoBehaviour{
 		// changed together.
 		taskMonstersView.SetActive(m.monsters.Length > 0 && m.monsters[0].minSize <= 0);
 		taskSizeView.SetActive(m.monsters.Length > 0 && m.monsters[0].minSize > 0);
-		taskSpecialView.SetActive(!string.IsNullOrEmpty(m.specialMonster));
+		taskSpecialView.SetActive(!taskMonstersView.activeSelf && !taskSizeView.activeSelf && !string.IsNullOrEmpty(m.specialMonster));
 		taskTextView.SetActive(!taskMonstersView.activeSelf && !taskSizeView.activeSelf && !taskSpecialView.activeSelf);
 	
 

@@ -29,6 +29,8 @@ public class DragonsViewManager : MonoBehaviour {
 			if(!buttonsView.activeSelf){
 				buttonsView.SetActive(true);
 			}
+			// Forgets the cached state so the panel is redrawn when the view closes.
+			lastMode = -1;
 			return;
 		}
 

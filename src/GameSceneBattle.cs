@@ -33,6 +33,8 @@ public static partial class GameScene {
 		giveUp.battle = true;
 		giveUp.normal = new GameObject[] { menus.mapMenu.GetComponentInChildren<BackButton> (true).gameObject };
 		giveUp.multiplayer = new GameObject[] { button (giveUp.gameObject, "GiveUpButton", "give_up", b, "giveUp") };
+		// In a battle the Back key asks to give up, as the hidden map Back would leave the match.
+		giveUp.multiplayer [0].AddComponent<BackButton> ();
 
 		MapScreen screen = menus.mapMenu.GetComponent<MapScreen> ();
 		GameObject scores = ui<RectTransform> (menus.mapMenu, "BattleScores").gameObject;

@@ -124,9 +124,11 @@ public class HuntCabinObject : MonoBehaviour {
 					// Money mode pays value times capacity times priceFactor: value 10, capacity 3
 					// and factor 2 gives 60.
 					int m = Mathf.FloorToInt(value.value * capacity * priceFactor);
-					if(Money.canAdd(m)) {
-						Money.add(m, transform);
+					// As above, a payout the money cannot take keeps the trap full.
+					if(!Money.canAdd(m)) {
+						return;
 					}
+					Money.add(m, transform);
 				}
                 break;
             }

@@ -72,7 +72,7 @@ public class ImageDynamicLoad : MonoBehaviour {
 			rec.center -= rt.rect.size * 0.5f;
 		}
 
-		if(fixedPos || rec.Contains (r.InverseTransformPoint (rt.position))){
+		if(fixedPos || r == null || rec.Contains (r.InverseTransformPoint (rt.position))){
 			if(loading == null){
 				print("Loading: " + src);
 				loading = ImageRequestManager.instance.Load(src);

@@ -142,7 +142,7 @@ public class MainCamera : MonoBehaviour
 
     public static void setDrag(Vector2 v)
     {
-        c.drag = v;
+        c.drag += v;
     }
 
     public static Bounds getVisibleArea()

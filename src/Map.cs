@@ -31,7 +31,7 @@ public class Map : MonoBehaviour {
                 }
 
                 // If no free cell is found after 100 tries the reward is dropped.
-                if(r < 99) {
+                if(r < 100) {
                     TileObject tile = Instantiate(ContainerManager.getContainerBase()).GetComponent<TileObject>();
 
                     objects.placeObject(tile, i, j, 0);

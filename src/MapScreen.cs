@@ -119,6 +119,11 @@ public class MapScreen : MonoBehaviour
 
         if (mode == 0)
         {
+            // Only a closing panel brings the buttons back, so a hideButtons, or the hide while a
+            // match waits to start, lasts until showButtons.
+            if (!buttons.activeSelf && (cabinsView.activeSelf || weaponsView.activeSelf || baitsView.activeSelf))
+                buttons.SetActive(true);
+
             if (cabinsView.activeSelf)
                 cabinsView.SetActive(false);
 
@@ -127,11 +132,6 @@ public class MapScreen : MonoBehaviour
 
             if (baitsView.activeSelf)
                 baitsView.SetActive(false);
-
-            if (!buttons.activeSelf)
-                buttons.SetActive(true);
-
-            
         }
 
         if (mode == 1)
@@ -351,7 +351,7 @@ public class MapScreen : MonoBehaviour
             
 
 
-        // In multiplayer the panel buttons stay hidden for the whole match.
+        // In multiplayer the panel buttons stay hidden until the match starts.
         buttons.SetActive(!multiplayer);
 
         mapNameText.text = Globals.maps.getMapName(); 

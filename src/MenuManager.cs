@@ -72,6 +72,8 @@ public class MenuManager : MonoBehaviour {
 				BackButton.back();
 			} else if (back == null) {
 				AskManager.show (TextLang.get ("quit"), gameObject);
+			} else {
+				SendMessage (back);
 			}
 		}
 	}
@@ -171,7 +173,7 @@ public class MenuManager : MonoBehaviour {
 		string[] strs = location.Split (new char[]{','});
 		int menuId = int.Parse(strs[0]);
 		int swapMenu = int.Parse (strs [1]);
-		float swapPage = float.Parse(strs [2]);
+		float swapPage = float.Parse(strs [2], System.Globalization.CultureInfo.InvariantCulture);
 		switch (menuId) {
 		case 0: goMainMenu(); break;
 		case 1: goMyBoatMenu();break;

@@ -35,7 +35,7 @@ public class MoneyView : MonoBehaviour
             if (Money.canRemove(value))
             {
                 Sounds.PlayBuySellSucess();
-                Money.remove(value, null, name);
+                Money.remove(value, t, name);
                 return true;
             }
             else

@@ -34,7 +34,7 @@ public class MsgGoManager : MonoBehaviour
 
 	public void go()
 	{
-		MenuManager.instance.goDirect(menu + "," + submenu + "," + pos);
+		MenuManager.instance.goDirect(menu + "," + submenu + "," + pos.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		screen.SetActive(false);
 	}
 

@@ -125,7 +125,7 @@ public class MultiplayerSocial : MonoBehaviour{
         if(FirebaseAuth.DefaultInstance.CurrentUser == null){
             FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync().ContinueWith(task =>{
                 if(task.IsFaulted || task.IsCanceled){
-                    print(task.Exception.ToString());
+                    print(task.Exception);
 
                     if(showPlayersAtLogin){
                         LoadingManager.instance.hide();
@@ -151,7 +151,7 @@ public class MultiplayerSocial : MonoBehaviour{
             }
 
             if(task.IsFaulted || task.IsCanceled){
-                print(task.Exception.ToString());
+                print(task.Exception);
                 MsgManager.show(TextLang.get("login_failed"), true);
             }else{
                 // A user node with no "name" child counts as a new player, even if other children
@@ -322,7 +322,7 @@ public class MultiplayerSocial : MonoBehaviour{
         
         data_ref.GetBytesAsync(10 * 1024 * 1024).ContinueWith(task =>{
             if(task.IsFaulted || task.IsCanceled){
-                print("Error at startViewUser: " + task.Exception.ToString());
+                print("Error at startViewUser: " + task.Exception);
                 Analytics.LogEvent("Multiplayer_Social", "View_User", "Failed", 0);
 
                 LoadingManager.instance.hide();
@@ -348,7 +348,7 @@ public class MultiplayerSocial : MonoBehaviour{
 
                 map_ref.GetBytesAsync(10 * 1024 * 1024).ContinueWith(task2 =>{
                     if(task2.IsFaulted || task2.IsCanceled){
-                        print("Error at startViewUser: " + task2.Exception.ToString());
+                        print("Error at startViewUser: " + task2.Exception);
                         Analytics.LogEvent("Multiplayer_Social", "View_User", "Failed", 0);
 
                         LoadingManager.instance.hide();
@@ -452,7 +452,7 @@ public class MultiplayerSocial : MonoBehaviour{
 
             data_ref.PutBytesAsync(stream.ToArray()).ContinueWith(task =>{
                 if(task.IsFaulted || task.IsCanceled){
-                    print("Error at save: " + task.Exception.ToString());
+                    print("Error at save: " + task.Exception);
                 }else{
                     // Raises the counter so writing this marker does not itself mark the data
                     // dirty again.
@@ -479,7 +479,7 @@ public class MultiplayerSocial : MonoBehaviour{
 
         map_ref.PutBytesAsync(mapsStrean.ToArray()).ContinueWith(task =>{
             if(task.IsFaulted || task.IsCanceled){
-                print("Error at save: " + task.Exception.ToString());
+                print("Error at save: " + task.Exception);
             }else{
                 print("Finished uploading map user data");
             }
@@ -500,7 +500,7 @@ public class MultiplayerSocial : MonoBehaviour{
         
         data_ref.GetBytesAsync(10 * 1024 * 1024).ContinueWith(task =>{
             if(task.IsFaulted || task.IsCanceled){
-                print("Error at load: " + task.Exception.ToString());
+                print("Error at load: " + task.Exception);
             }else{
                 print("Finished loading user data");
 

@@ -29,7 +29,7 @@ public class MyCastleManager : MonoBehaviour{
             floorButtons.build(ship.hasUnderground, ship.floorsLayout);
             setFloor(0);
 
-            // OnDisable sets the mode back to 0.
+            // OnDisable sets the mode back to 0, and OnEnable to 1 again.
             Sun.setMode(1);
 
             lastShip = ship;
@@ -90,6 +90,7 @@ public class MyCastleManager : MonoBehaviour{
 
         floorButtons.build(ship.hasUnderground, ship.floorsLayout);
         setFloor(0);
+        Sun.setMode(1);
     }
 
     void OnDisable(){

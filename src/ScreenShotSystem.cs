@@ -48,6 +48,7 @@ public class ScreenShotSystem : MonoBehaviour{
         tex.Apply();
 
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
 
         f.Write(screenshot, 0, screenshot.Length);
         f.Close();

@@ -197,6 +197,7 @@ public class SecurePrefs : MonoBehaviour {
 
     public void deleteKey(string name){
         if(mode == 1){
+            auxData.Remove(name);
             return;
         }
 

@@ -64,6 +64,7 @@ public class SimpleMapLayer : MapLayer
 
 	private void setObject(TileObject o, int i, int j, int r)
 	{
+		o.map = this;
 		o.i = i;
 		o.j = j;
 		o.rotation = r;

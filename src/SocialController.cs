@@ -152,6 +152,8 @@ public class SocialController : MonoBehaviour
 
         #if UNITY_ANDROID
         leaderboardId = leaderboardIdAndroid[id];
+        #elif UNITY_IPHONE
+        leaderboardId = leaderboardIdiOS[id];
         #endif
         Analytics.LogAchievement(leaderboardIdiOS[id]);
 
@@ -266,7 +268,11 @@ public class SocialController : MonoBehaviour
         }
         foreach(IAchievement a in instance.loadedAchievements)
         {
+            #if UNITY_IPHONE
+            if (a.id.Equals(achievementsiOS[i]))
+            #else
             if (a.id.Equals(achievementsGoogle[i]))
+            #endif
             {
                 return a.completed;
             }

@@ -19,11 +19,11 @@ public class TextLang {
 	/// </summary>
 	public static string get(string group, char separator, string keyName){
 		var lang = LanguageManager.Instance.CurrentlyLoadedCulture.languageCode;
-		// Cached per group only, so the table stays in the culture first loaded. A duplicate key
-		// in the file throws from Add.
+		// Cached per group and culture. A duplicate key in the file throws from Add.
+		group = group+"-"+lang;
 		if(!translations.ContainsKey(group)){
 			translations[group] = new Dictionary<string, string>();
-			var file = Resources.Load<TextAsset>(group+"-"+lang);
+			var file = Resources.Load<TextAsset>(group);
 			string[] lines = file.text.Split('\n');
 			foreach(var l in lines){
 				string[] split = l.Split(separator);

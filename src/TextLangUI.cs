@@ -19,6 +19,11 @@ public class TextLangUI : MonoBehaviour {
 		OnChangeLanguage(languageManager);		
 	}
 
+	void OnDestroy () {
+		if(LanguageManager.HasInstance)
+			LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
+	}
+
 	private void OnChangeLanguage(LanguageManager languageManager){
 		// Either a TextMesh or a UI Text may be present; each one found gets preText + translation
 		// + posText.

@@ -55,22 +55,24 @@ public class TimeSystem : SaveLoad {
 	}
 
 	/// <summary>
-	/// Takes minutes; minutes are not zero-padded, so 65 gives "1:5".
+	/// Takes minutes; minutes are zero-padded, so 65 gives "1:05".
 	/// </summary>
 	public static string getFormatedTime (int t) {
 		int h = t/60;
 		int m = t%60;
-		return (h)+":"+m;
+		return (h)+":"+m.ToString("00");
 	}
 
 	public override void save () {
 		if (!loaded) return;
 		
 		SecurePrefs.instance.set("time", time);
+		SecurePrefs.instance.set("day", day);
 	}
 
 	public override void load () {
 		time = SecurePrefs.instance.getFloat ("time", time);
+		day = SecurePrefs.instance.getInt ("day", day);
 		
 		loaded = true;
 	}

@@ -212,11 +212,11 @@ public class TutorialManager : SaveLoad {
 	}
     public static Step getStep()
     {
-        if(instance.finished)
+        // actual can reach steps.Length before finished is set.
+        if(instance.finished || instance.actual >= instance.steps.Length)
         {
             return null;
         }
-        // actual can reach steps.Length before finished is set, which would throw here.
         return instance.steps[instance.actual];
     }
 

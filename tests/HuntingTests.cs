@@ -210,7 +210,7 @@ public class HuntingTests
         Game.Wait(0.2f);
         Game.Do(() => Item<BaitUseItem>("UncommonBait").SendMessage("use"));
         Assert.Equal(0, ItemsAttrs.get("UncommonBait").count);
-        Assert.Matches("^1:5[89]$|^2:0$", Game.Label("BaitTime"));
+        Assert.Matches("^1:5[89]$|^2:00$", Game.Label("BaitTime"));
         Assert.True(Wolves() > before + 100);
     }
 
