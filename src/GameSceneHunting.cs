@@ -171,6 +171,10 @@ public static partial class GameScene {
 		baitList.itemBase = b0;
 		baitList.names = baits;
 		baitList.space = 10;
+		// The panels start closed.
+		screen.cabinsView.SetActive (false);
+		screen.weaponsView.SetActive (false);
+		screen.baitsView.SetActive (false);
 
 		// For sale on the monsters menu's baits page: the baits, and the cabins with their speed.
 		GameObject page = menus.monsterSwap.menus [0].GetComponent<ScrollRect> ().content.gameObject;

@@ -40,8 +40,10 @@ public class BattleTests
         Assert.NotEqual("", Game.Label("YouName"));
         Assert.StartsWith("Time: ", Game.Label("BattleTime"));
         Assert.DoesNotContain(TextLang.get("no_monsters"), Game.Screen());
+        Assert.Null(GameObject.Find("MapButtons"));
         Press("ReadyButton");
         Game.Wait(0.2f);
+        Assert.NotNull(GameObject.Find("MapButtons"));
         Game.Do(() => Battle.addFishValue(50));
         Game.Wait(0.2f);
         Assert.Equal(("50", "50"), (Game.Label("YouScore"), Game.Label("OpponentScore")));
@@ -94,7 +96,9 @@ public class BattleTests
     public void GiveUpAfterStartScoresZeroAndCancelBeforeStartLeaves()
     {
         Started(50, 10);
-        Press("GiveUpButton");
+        Input.press("Cancel");
+        Game.Wait(0.2f);
+        Assert.True(GameObject.Find("MapMenu").activeInHierarchy);
         Assert.Contains(TextLang.get("are_you_sure"), Game.Screen());
         Game.Send("AskManager", "yes");
         Game.Wait(0.2f);

@@ -73,7 +73,9 @@ public class HuntingTests
         Game.Wait(1.5f);
         Assert.Contains("Goblin", Game.Screen());
         Assert.Contains("Size: ", Game.Screen());
+        Assert.Null(GameObject.Find("MapButtons"));
         Fight(true);
+        Assert.NotNull(GameObject.Find("MapButtons"));
         var goblin = MonsterAttrs.get("Goblin");
         Assert.True(1 == goblin.quantity, Game.Screen());
         Assert.True(goblin.know);

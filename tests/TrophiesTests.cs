@@ -158,6 +158,11 @@ public class TrophiesTests
     {
         Game.Start();
         Game.FinishTutorial();
+        Game.Send("MenuManager", "goDirect", "2,1,1");
+        Game.Wait(1);
+        Assert.Contains("Bed", Game.Screen());
+        Game.Send("MenuManager", "goMainMenu");
+        Game.Wait(1);
         Tap("OptionsButton");
         Game.Wait(1);
         Assert.Equal("Music", Game.Label("MusicLabel"));
@@ -173,6 +178,11 @@ public class TrophiesTests
             Assert.NotNull(TextLang.get(line.Split('=')[0]));
         foreach (string group in new[] { "Items", "Monsters", "Quests" })
             Assert.NotNull(Resources.Load<TextAsset>(group + "-pt"));
+        Game.Send("MenuManager", "goDirect", "2,1,1");
+        Game.Wait(1);
+        Assert.Contains("Cama", Game.Screen());
+        Game.Send("MenuManager", "goOptionsMenu");
+        Game.Wait(1);
         Game.Do(() => SmartLocalization.LanguageManager.Instance.ChangeLanguage("en"));
         Tap("MoreGamesButton");
         Assert.Contains("Coming soon!", Game.Screen());
