@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Greys and disables its children while the player rank is below rank.
+/// Greys its children while the player rank is below rank.
 /// </summary>
 public class LockedView : MonoBehaviour {
 	public GameObject view;
@@ -42,7 +42,6 @@ public class LockedView : MonoBehaviour {
 				iterBackup = new bool[buttons.Length];
 				for(int i = 0; i < buttons.Length; i++) {
 					iterBackup[i] = buttons[i].interactable;
-					buttons[i].interactable = false;
 				}
 				
 				view.SetActive(true);

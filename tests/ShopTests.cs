@@ -244,16 +244,16 @@ public class ShopTests
         Game.Wait(1);
         Game.Send("MapLake", "go");
         Assert.Equal("You need a higher rank", Msg());
-        Assert.False(GameObject.Find("GoLake").GetComponent<UnityEngine.UI.Button>().interactable);
+        Game.Send("Maps", "buy", "Lake");
+        Game.Do(() => GameObject.Find("GoLake").GetComponent<UnityEngine.UI.Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)));
+        Game.Wait(1);
+        Assert.True(GameObject.Find("MapMenu").activeInHierarchy);
 
         Game.Do(() => Stars.instance.addStars(70, "test"));
         OpenShop(3);
         Assert.False(stove.transform.GetComponentsInChildren<Transform>().Any(t => t.name == "Locked"));
         Tap("Stove", "add");
         Assert.Equal(1, ItemsAttrs.get("Stove").count);
-        Game.Send("MenuManager", "goWorldMenu");
-        Game.Wait(1);
-        Assert.True(GameObject.Find("GoLake").GetComponent<UnityEngine.UI.Button>().interactable);
     }
 
     [Fact]
