@@ -21,7 +21,7 @@ public class Blur : MonoBehaviour
         os = new CanvasGroup[n];
         for (int i = 0; i < n; i++)
         {
-            GameObject go = Instantiate(o0.gameObject);
+            GameObject go = Instantiate(o0);
             os[i] = go.AddComponent<CanvasGroup>();
             os[i].transform.SetParent(transform, false);
             os[i].gameObject.SetActive(false);

@@ -47,7 +47,7 @@ public class DataHash
     {
         // Layout: an Int32 count, then per entry the key, a type byte (0 int, 1 float, 2 string)
         // and the value.
-        f.Write((Int32)data.Count);
+        f.Write(data.Count);
         foreach (KeyValuePair<string, System.Object> d in data)
         {
             f.Write(d.Key);

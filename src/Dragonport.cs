@@ -37,7 +37,7 @@ public class Dragonport : SaveLoad
 			ItemAttrs itemAttrs = ItemsAttrs.get(name);
 			// The dragon is parented to this slot's parent, not the slot, keeping the world
 			// position and rotation copied from the slot.
-			this.dragon = ((GameObject) GameObject.Instantiate(itemAttrs.o)).GetComponent<Dragon> ();
+			this.dragon = GameObject.Instantiate(itemAttrs.o).GetComponent<Dragon> ();
 			this.dragon.transform.position = this.transform.position;
 			this.dragon.transform.rotation = this.transform.rotation;
 			this.dragon.transform.SetParent (this.transform.parent,true);
@@ -63,7 +63,7 @@ public class Dragonport : SaveLoad
 		if(!string.IsNullOrEmpty(name))
 		{
 			ItemAttrs itemAttrs = ItemsAttrs.get(name);
-			this.dragon = ((GameObject) GameObject.Instantiate(itemAttrs.o)).GetComponent<Dragon> ();
+			this.dragon = GameObject.Instantiate(itemAttrs.o).GetComponent<Dragon> ();
 			this.dragon.transform.position = this.transform.position;
 			this.dragon.transform.rotation = this.transform.rotation;
 			this.dragon.transform.SetParent (this.transform.parent,true);

@@ -19,7 +19,7 @@ public class ItemGenerator : MonoBehaviour {
 	public void generate(string[] names) {
 		List<BaseItem> items = new List<BaseItem>();
 		foreach(string name in names) {
-			BaseItem item = ((BaseItem)Instantiate(itemBase)).GetComponent<BaseItem>();
+			BaseItem item = Instantiate(itemBase).GetComponent<BaseItem>();
 			item.transform.SetParent(group, true);
 			item.transform.localScale = itemBase.transform.localScale;
 			// The name is the key each entry uses to find its data, so it must be set before

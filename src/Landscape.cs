@@ -13,7 +13,7 @@ public class Landscape : MonoBehaviour
 		{
 			for(int j = 0; j < ground.tileMap.cols; j+=4)
 			{
-				ground.placeObject(((TileObject)Instantiate(grass)).GetComponent<TileObject>(),i,j,0);
+				ground.placeObject(Instantiate(grass).GetComponent<TileObject>(),i,j,0);
 			}
 		}	
 	}

@@ -216,7 +216,7 @@ public class Manager : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
 		for (int i = 0; i < UIObjects.Length; i++) {
 			TileObjectUI u = UIObjects[i];
 			if (u.all){
-				GameObject g = Instantiate (u.gameObject) as GameObject;
+				GameObject g = Instantiate (u.gameObject);
 				g.transform.SetParent (UIArea.transform, false);
 				g.transform.localScale = Vector3.one;
 				g.transform.localRotation = Quaternion.identity;

@@ -48,7 +48,7 @@ public abstract class MapLayer : MonoBehaviour
 		{
 			//o valid se resolve no place
 			if(validObject(place.tile, place.i, place.j, place.r))
-				placeObject(((GameObject) GameObject.Instantiate(place.tile.gameObject)).GetComponent<TileObject>(), place.i, place.j, place.r);	
+				placeObject(GameObject.Instantiate(place.tile.gameObject).GetComponent<TileObject>(), place.i, place.j, place.r);	
 		}
 
 		if (fill != null) {
@@ -58,7 +58,7 @@ public abstract class MapLayer : MonoBehaviour
 				for (int j = tileMap.cols - 1; j >= 0; --j) {
 					//o valid se resolve no place
 					if(validObject(fill, i, j, 0))
-						placeObject (((GameObject)GameObject.Instantiate (this.fill.gameObject)).GetComponent<TileObject> (), i, j, 0);
+						placeObject (GameObject.Instantiate (this.fill.gameObject).GetComponent<TileObject> (), i, j, 0);
 				}
 			}	
 		}

@@ -69,7 +69,7 @@ public class MapPersistence : SaveLoad
 			// silently.
 			if(map.validObject(itemAttrs.o.GetComponent<TileObject>(), y, x, rotation))
 			{
-				TileObject tile = ((UnityEngine.GameObject) UnityEngine.GameObject.Instantiate (itemAttrs.o.gameObject)).GetComponent<TileObject> ();
+				TileObject tile = UnityEngine.GameObject.Instantiate (itemAttrs.o).GetComponent<TileObject> ();
 				tile.setBaseColor(c);
 				map.placeObject (tile, y, x, rotation);
 			}
