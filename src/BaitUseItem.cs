@@ -34,9 +34,7 @@ public class BaitUseItem : BaseItem {
 	}
 
 	public override bool visible(){
-		ItemAttrs itemAttrs = ItemsAttrs.get (name);
-
-		return itemAttrs.count > 0;
+		return ItemsAttrs.get (name).count > 0;
 	}
 
 	public void use(){

@@ -64,8 +64,6 @@ public class DragDropObject : BaseItem, IBeginDragHandler, IDragHandler, IEndDra
 			Canvas canvas = GetComponentInParent<Canvas>();
 			Vector2 canvasSize = canvas.GetComponent<RectTransform>().sizeDelta;
 
-			Vector2 resD = new Vector2(Screen.width / canvasSize.x, Screen.height / canvasSize.y);
-
 
 			float scale = Mathf.Min(canvasSize.x * screenSize.x / baseImage.sprite.rect.size.x, canvasSize.y * screenSize.y / baseImage.sprite.rect.size.y);
 			baseImage.rectTransform.sizeDelta = baseImage.sprite.rect.size * scale;

@@ -43,8 +43,7 @@ public class Globals : SaveLoad {
 	{
 		Cursor.SetCursor (cursorTex, cursorOffset, CursorMode.ForceSoftware);
 		if (!string.IsNullOrEmpty (forceLang)) {
-			SmartLocalization.LanguageManager l=SmartLocalization.LanguageManager.Instance;
-			l.ChangeLanguage(forceLang);
+			SmartLocalization.LanguageManager.Instance.ChangeLanguage(forceLang);
 		}
 	}
 	

@@ -67,8 +67,7 @@ public class MissionRewardAttr
         }
         else
         {
-			ItemAttrs itemAttrs = ItemsAttrs.get(this.itemName);
-			itemAttrs.add(this.itens);
+			ItemsAttrs.get(this.itemName).add(this.itens);
 		}
 	}
 }

@@ -60,8 +60,7 @@ public class MonsterAttrs : SaveLoad {
 				monstersHash.Add(m.name,m);
 			}
 		}
-		var v = monstersHash[name];
-		return v;
+		return monstersHash[name];
 	}
 	public static float getStartValue(string name){
 		return getRarity(get(name).rarity).value;

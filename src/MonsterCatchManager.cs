@@ -60,8 +60,6 @@ public class MonsterCatchManager : MonoBehaviour {
 		if (screen.activeSelf) {
 			Step step = TutorialManager.getStep ();
 
-			MonsterValues a = MonsterAttrs.get (monsterName);
-			Weapon weapon = Globals.weapons.get ();
 			t += Time.unscaledDeltaTime;
 			// t starts at -startDelay, so nothing advances during the intro delay, and a tutorial
 			// step can freeze the battle.
@@ -150,7 +148,6 @@ public class MonsterCatchManager : MonoBehaviour {
 	
 	public void nextRound () {
 		MonsterValues a = MonsterAttrs.get (monsterName);
-		Weapon weapon = Globals.weapons.get ();
 		// Both bars start at the midpoint of the overlap of the weapon and creature ranges.
 		// Example: weapon 2..8 and creature 4..10 give 6.
 		int m =  Mathf.Max ( getWeaponMinNumber (), a.minNumber);
@@ -164,8 +161,6 @@ public class MonsterCatchManager : MonoBehaviour {
 		if (end || interval || t < 0) {
 			return;
 		}
-		MonsterValues monster = MonsterAttrs.get (monsterName);
-
 		// A positive difference is a hit on the creature, a negative one a hit on the player.
 		float value = battleYouBar.value - battleMonsterBar.value;
 		valueChangeAnim.Animate (value, addPos.transform);
@@ -198,8 +193,6 @@ public class MonsterCatchManager : MonoBehaviour {
 	}
 	
 	public void endInterval () {
-		MonsterValues a = MonsterAttrs.get (monsterName);
-		
 		float value = battleYouBar.value - battleMonsterBar.value;
 		updateValue (value);
 		nextRound ();

@@ -42,10 +42,6 @@ public class MonsterView : MonoBehaviour
         if (nightImage != null)
             nightImage.gameObject.SetActive(attrs.night);
 
-        int fishQuantity = attrs.quantity;
-
-        bool count = fishQuantity > 0 && !MultiplayerSocial.instance.isView();
-
         layout.sprite = attrs.know ? rarity.layoutSprite : unknowLayout;
 
         if (sizeText != null)
@@ -86,10 +82,6 @@ public class MonsterView : MonoBehaviour
 
         if (nightImage != null)
             nightImage.gameObject.SetActive(attrs.night);
-
-        int fishQuantity = attrs.quantity;
-
-        bool count = fishQuantity > 0 && !MultiplayerSocial.instance.isView();
 
         layout.sprite =  rarity.layoutSprite;
 

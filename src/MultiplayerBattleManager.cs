@@ -184,9 +184,7 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
 
 		stage = FINDING_STAGE;
 
-		int max = Globals.weapons.getMax();
-
-		PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, 0, (uint)(1<<max), this);
+		PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, 0, (uint)(1<<Globals.weapons.getMax()), this);
 
 		canFinish = true;
 

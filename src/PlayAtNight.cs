@@ -11,9 +11,7 @@ public class PlayAtNight : MonoBehaviour
 
     void Update()
     {
-        bool night = TimeSystem.isNight();
-
-        if (night)
+        if (TimeSystem.isNight())
         {
             GetComponent<Animator>().Play(nightState);
         }

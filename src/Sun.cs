@@ -20,8 +20,7 @@ public class Sun : MonoBehaviour {
 	void Update () {
 		Color c = Color.white;
 		if (mode == 0) {
-			float t = TimeSystem.getTimeFactor();
-			c = colors.Evaluate(t);
+			c = colors.Evaluate(TimeSystem.getTimeFactor());
 		}
 		
 		Shader.SetGlobalColor("_LightColor", c);
