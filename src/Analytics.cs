@@ -126,20 +126,20 @@ public class Analytics : MonoBehaviour {
 			}
 	}
 	
-	public static void logEarnGems(int coins)
+	public static void logEarnGems(int gems)
 	{
 		if (valid ()) {
 			try{
 				Parameter[] l ={
 				new Parameter(FirebaseAnalytics.ParameterVirtualCurrencyName, "Gems"),
-				new Parameter(FirebaseAnalytics.ParameterValue,coins)
+				new Parameter(FirebaseAnalytics.ParameterValue,gems)
 			};
 				FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventEarnVirtualCurrency, l);
 			}catch(Exception e) {
 				
 			}
 			UnityEngine.Analytics.Analytics.CustomEvent("Earn_Gems", new Dictionary<string, object> {
-				{ "value", coins }
+				{ "value", gems }
 			});
 			}
 	}
@@ -162,14 +162,14 @@ public class Analytics : MonoBehaviour {
 			});
 			}
 	}
-	public static void logSpentGems(string name,int coins)
+	public static void logSpentGems(string name,int gems)
 	{
 		if (valid ()) {
 			try{
 				Parameter[] l ={
 				new Parameter(FirebaseAnalytics.ParameterVirtualCurrencyName, "Gems"),
 				new Parameter(FirebaseAnalytics.ParameterItemName, name),
-				new Parameter(FirebaseAnalytics.ParameterValue,coins)
+				new Parameter(FirebaseAnalytics.ParameterValue,gems)
 			};
 				FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventSpendVirtualCurrency, l);
 			}catch(Exception e) {
@@ -177,7 +177,7 @@ public class Analytics : MonoBehaviour {
 			}
 			UnityEngine.Analytics.Analytics.CustomEvent("Spent_Gems", new Dictionary<string, object> {
 				{ "name", name },
-				{ "value", coins }
+				{ "value", gems }
 			});
 			}
 	}

@@ -20,7 +20,7 @@ public class CastleViewManager : MonoBehaviour {
 	/// <summary>
 	/// Holds the key of the castle shown last. buy looks the castle up again by this key.
 	/// </summary>
-	private string name;
+	private string castleName;
 
 	void Awake()
 	{
@@ -29,7 +29,7 @@ public class CastleViewManager : MonoBehaviour {
 
 	public void show(string name)
 	{
-		this.name = name;
+		castleName = name;
 		CastleValues v= CastleAttrs.get (name);
 		screen.SetActive (true);
 		image.sprite = v.sprite;
@@ -53,7 +53,7 @@ public class CastleViewManager : MonoBehaviour {
 
 	public void buy(bool coins)
 	{
-		CastleValues v= CastleAttrs.get (name);
+		CastleValues v= CastleAttrs.get (castleName);
 		// The rank check runs before payment, so a player below minRank is never charged.
 		if (Stars.instance.rank < v.minRank) {
 			MsgManager.show (TextLang.get ("need_rank"), true);

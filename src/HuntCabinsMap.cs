@@ -6,12 +6,12 @@ using UnityEngine;
 public class HuntCabinsMap : SaveLoad {
     public MapLayer map;
 
-    bool started = false;
+    bool restorePending = false;
     
     public override void Update() {
         // Restore happens on the first Update after enabling, once traps exist and have run Start,
         // which would otherwise set t to now.
-        if(started) {
+        if(restorePending) {
             SecurePrefs.instance.disableUpload();
             for(int i = 0; i < map.tileMap.lines; i++) {
                 for(int j = 0; j < map.tileMap.cols; j++) {
@@ -27,17 +27,17 @@ public class HuntCabinsMap : SaveLoad {
                 }
             }
             SecurePrefs.instance.enableUpload();
-            started = false;
+            restorePending = false;
         }
     }
 
     void OnEnable() {
-        started = true;
+        restorePending = true;
     }
     public override void save() {
         // Skips saving before the restore, which would otherwise overwrite stored times with fresh
         // ones.
-        if(started) {
+        if(restorePending) {
             return;
         }
         SecurePrefs.instance.disableUpload();

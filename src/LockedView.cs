@@ -13,7 +13,7 @@ public class LockedView : MonoBehaviour {
 	public int rank;
 
 	private int lastRank = -1;
-	private bool[] iterBackup;
+	private bool[] interactableBackup;
 	private Button[] buttons;
 	
 	// Update is called once per frame
@@ -26,7 +26,7 @@ public class LockedView : MonoBehaviour {
 				// Restores states only if they were saved while locked.
 				if(buttons != null) {
 					for(int i = 0; i < buttons.Length; i++) {
-						buttons[i].interactable = iterBackup[i];
+						buttons[i].interactable = interactableBackup[i];
 					}
 					buttons = null;
 				}
@@ -39,9 +39,9 @@ public class LockedView : MonoBehaviour {
 				bwg.set();
 				// Saves each button state before locking so unlocking can restore it.
 				buttons = GetComponentsInChildren<Button>(true);
-				iterBackup = new bool[buttons.Length];
+				interactableBackup = new bool[buttons.Length];
 				for(int i = 0; i < buttons.Length; i++) {
-					iterBackup[i] = buttons[i].interactable;
+					interactableBackup[i] = buttons[i].interactable;
 				}
 				
 				view.SetActive(true);

@@ -38,7 +38,7 @@ public class MapScreen : MonoBehaviour
     public string[] baitsNames;
     
     private int mode = 0;
-    private bool first = false;
+    private bool enabledBefore = false;
     private bool multiplayer;
 
     private Vector3 pos0;
@@ -360,9 +360,9 @@ public class MapScreen : MonoBehaviour
         MainCamera.resetSize();
 
         // The first enable skips the extra Update because Start already runs one.
-        if (first)
+        if (enabledBefore)
             Update();
-        first = true;
+        enabledBefore = true;
 
     }
 

@@ -160,18 +160,18 @@ public class MissionAttrs
 
         // Missions with extra conditions or a size limit keep their authored reward instead of a
         // value-based one.
-        bool type_rnd = this.missionOneOfEach || this.missionAllRarity >= 0 || this.missionWeapon > 0 || !string.IsNullOrEmpty(this.specialMonster);
+        bool keepAuthoredReward = this.missionOneOfEach || this.missionAllRarity >= 0 || this.missionWeapon > 0 || !string.IsNullOrEmpty(this.specialMonster);
 		float value = 0;
 		foreach (MissionMonsterAttr monster in monsters) 
 		{
 			value += monster.getValue();
 			if(monster.minSize > 0)
 			{
-				type_rnd = true;
+				keepAuthoredReward = true;
 			}
 		}
 
-		if (!type_rnd)
+		if (!keepAuthoredReward)
 		{
             if(reward.value > 0)
             {

@@ -96,11 +96,11 @@ public class MonsterCatchManager : MonoBehaviour {
 		
 	}
 	
-	public static void startHunt (string fishName) {
+	public static void startHunt (string monsterName) {
 		// Pauses the game for the whole battle; finish or Update sets timeScale back to 1.
 		Time.timeScale = 0;
 		f.hunting = true;
-		f.monsterName = fishName;
+		f.monsterName = monsterName;
 		f.specialName = string.Empty;
 		f.specialBoost = 0;
 		f.special = false;
@@ -235,7 +235,7 @@ public class MonsterCatchManager : MonoBehaviour {
 		
 		if (MultiplayerBattleManager.instance.active) {
 			if (isWin){
-				MultiplayerBattleManager.instance.addFishValue((int)MonsterAttrs.getStartValue(monsterName));
+				MultiplayerBattleManager.instance.addMonsterValue((int)MonsterAttrs.getStartValue(monsterName));
 			}
 		} else if (!forced) {
 			string type = string.Empty;

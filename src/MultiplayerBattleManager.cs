@@ -12,7 +12,7 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
 	const byte START_MSG = 0;
 	const byte END_MSG = 1;
 	const byte SCORE_MSG = 2;
-	const byte SHIP_MSG = 3;
+	const byte CASTLE_MSG = 3;
 
 	const byte FINDING_STAGE = 1;
 	const byte PREPARE_STAGE = 2;
@@ -59,9 +59,9 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
 
 	int stage = 0;
 
-	bool shipDataUploaded = false;
-	bool shipDataDownloaded = false;
-	BinaryReader opponentShipData = null;
+	bool castleDataUploaded = false;
+	bool castleDataDownloaded = false;
+	BinaryReader opponentCastleData = null;
 
 	bool youWannaFinish = false;
 	bool opponentWannaFinish = false;
@@ -98,15 +98,15 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
 
 		if(stage == PREPARE_STAGE)
 		{
-			if(!shipDataDownloaded)
+			if(!castleDataDownloaded)
 			{
-				if(shipDataUploaded && opponentShipData != null)
+				if(castleDataUploaded && opponentCastleData != null)
 				{
-					Globals.castles.setSecCastle(1, opponentShipData);
+					Globals.castles.setSecCastle(1, opponentCastleData);
 					baking = true;
 					canFinish = false;
 	
-					shipDataDownloaded = true;
+					castleDataDownloaded = true;
 				}
 				else
 				{
@@ -126,8 +126,8 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
 				baking = false;
 			}
 
-			if(!shipDataUploaded)
-				sendShipData();
+			if(!castleDataUploaded)
+				sendCastleData();
 		}
 
 		if(stage == WAIT_STAGE && youStart && opponentStart)
@@ -231,9 +231,9 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
 		prepareTime = 0;
 
 
-		shipDataUploaded = false;
-		shipDataDownloaded = false;
-		opponentShipData = null;
+		castleDataUploaded = false;
+		castleDataDownloaded = false;
+		opponentCastleData = null;
 
 		opponentWannaFinish = false;
 		youWannaFinish = false;
@@ -267,15 +267,15 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
 
 		waitRoomScreen.Prepare();
 
-		shipDataUploaded = false;
-		sendShipData();
+		castleDataUploaded = false;
+		sendCastleData();
 	}
 
-	void sendShipData()
+	void sendCastleData()
 	{
 		MemoryStream ms = new MemoryStream();
 
-		ms.WriteByte(SHIP_MSG);
+		ms.WriteByte(CASTLE_MSG);
         
 		BinaryWriter w = new BinaryWriter(ms);
         
@@ -285,7 +285,7 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
         
 		PlayGamesPlatform.Instance.RealTime.SendMessage(true, opponentID, ms.ToArray());
 
-		shipDataUploaded = true;
+		castleDataUploaded = true;
 	}
 
 	void sendScoreData()
@@ -398,9 +398,9 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
                 
 				print("Multiplayer: End msg received, " + youScore + ", " + opponentScore);
 				break;
-			case SHIP_MSG:
-				opponentShipData = new BinaryReader(new MemoryStream(data));
-				opponentShipData.ReadByte();
+			case CASTLE_MSG:
+				opponentCastleData = new BinaryReader(new MemoryStream(data));
+				opponentCastleData.ReadByte();
 				print("Multiplayer: Castle msg received");
 
 				break;
@@ -534,7 +534,7 @@ public class MultiplayerBattleManager : MonoBehaviour, RealTimeMultiplayerListen
 		youWannaFinish = true;
 	}
         
-	public void addFishValue(int value)
+	public void addMonsterValue(int value)
 	{
         if(isEnd) return;
         youScore +=value;

@@ -13,7 +13,7 @@ public class MyCastleManager : MonoBehaviour{
 
     public DynamicList itemsList;
 
-    private Castle lastShip;
+    private Castle lastCastle;
 
     private int downMode = 0, mode = 0, lastMode = -1;
 
@@ -23,16 +23,16 @@ public class MyCastleManager : MonoBehaviour{
     void Update(){
         // Watches for a change of current castle, including after a visited castle is loaded, and
         // rebuilds the floor buttons.
-        var ship = Globals.castles.get();
+        var castle = Globals.castles.get();
 
-        if(lastShip != ship){
-            floorButtons.build(ship.hasUnderground, ship.floorsLayout);
+        if(lastCastle != castle){
+            floorButtons.build(castle.hasUnderground, castle.floorsLayout);
             setFloor(0);
 
             // OnDisable sets the mode back to 0, and OnEnable to 1 again.
             Sun.setMode(1);
 
-            lastShip = ship;
+            lastCastle = castle;
         }
 
         bool anyItem = ItemsAttrs.anyItem(itemsList.names);
@@ -62,18 +62,18 @@ public class MyCastleManager : MonoBehaviour{
     }
 
     public void setFloor(int f){
-        var ship = Globals.castles.get();
+        var castle = Globals.castles.get();
 
-        if(ship != null){
-            ship.toEditMenu();
-            ship.setFloor(f);
+        if(castle != null){
+            castle.toEditMenu();
+            castle.setFloor(f);
 
             floorButtons.set(f);
         }
     }
 
     void OnEnable(){
-        var ship = Globals.castles.get();
+        var castle = Globals.castles.get();
 
         lastAnyItem = false;
         // Resetting these forces the Update call below to redraw the tabs.
@@ -88,7 +88,7 @@ public class MyCastleManager : MonoBehaviour{
 
         Update();
 
-        floorButtons.build(ship.hasUnderground, ship.floorsLayout);
+        floorButtons.build(castle.hasUnderground, castle.floorsLayout);
         setFloor(0);
         Sun.setMode(1);
     }

@@ -9,9 +9,9 @@ public class NoticeItem : MonoBehaviour
 
     private float startTime;
 
-    public void build(string fishName, int n)
+    public void build(string monsterName, int n)
     {
-        image.sprite = MonsterAttrs.get(fishName).sprite;
+        image.sprite = MonsterAttrs.get(monsterName).sprite;
         quantity.text = n.ToString();
     }
 

@@ -55,12 +55,12 @@ public class TimeSystem : SaveLoad {
 	}
 
 	/// <summary>
-	/// Takes minutes; minutes are zero-padded, so 65 gives "1:05".
+	/// Takes seconds; seconds are zero-padded, so 65 gives "1:05".
 	/// </summary>
-	public static string getFormatedTime (int t) {
-		int h = t/60;
-		int m = t%60;
-		return (h)+":"+m.ToString("00");
+	public static string getFormatedTime (int totalSeconds) {
+		int minutes = totalSeconds/60;
+		int seconds = totalSeconds%60;
+		return (minutes)+":"+seconds.ToString("00");
 	}
 
 	public override void save () {

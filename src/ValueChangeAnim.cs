@@ -111,8 +111,8 @@ public class ValueChangeAnim : MonoBehaviour {
 		hit = false;
 	}
 	
-	public bool isEnd () {
-		// True while the flying text is still shown, despite the name.
+	public bool isPlaying () {
+		// True while the flying text is still shown.
 		return text != null && text.gameObject.activeSelf;
 	}
 

@@ -44,7 +44,7 @@ public class BattleTests
         Press("ReadyButton");
         Game.Wait(0.2f);
         Assert.NotNull(GameObject.Find("MapButtons"));
-        Game.Do(() => Battle.addFishValue(50));
+        Game.Do(() => Battle.addMonsterValue(50));
         Game.Wait(0.2f);
         Assert.Equal(("50", "50"), (Game.Label("YouScore"), Game.Label("OpponentScore")));
         Game.Wait(Battle.maxTime);
