@@ -7,7 +7,7 @@ using GoogleMobileAds.Api;
 public class AdsManager : MonoBehaviour {
 	private RewardBasedVideoAd rewardVideo;
 	
-	private GameObject o;
+	private GameObject target;
 	
 	private AdRequest request;
 	
@@ -36,7 +36,7 @@ public class AdsManager : MonoBehaviour {
 		
 		if (reward) {
 			// The reward is sent from Update, on the main thread, rather than in the ad callback.
-			o.SendMessage ("Reward", SendMessageOptions.DontRequireReceiver);
+			target.SendMessage ("Reward", SendMessageOptions.DontRequireReceiver);
 			reward = false;
 		}
 
@@ -74,13 +74,13 @@ public class AdsManager : MonoBehaviour {
 		rewardVideo.OnAdFailedToLoad += HandleCancel;
 	}
 	
-	public static void Show (GameObject o) {
-		a.o = o;
+	public static void Show (GameObject target) {
+		a.target = target;
 		if (a.rewardVideo != null && a.rewardVideo.IsLoaded ()) {
 			a.rewardVideo.Show ();
 		} else {
 			// With no loaded video, the caller gets "Failed" right away.
-			a.o.SendMessage ("Failed", SendMessageOptions.DontRequireReceiver);
+			a.target.SendMessage ("Failed", SendMessageOptions.DontRequireReceiver);
 			MsgManager.show (TextLang.get ("video_failed_connection"), true);
 		}
 	}

@@ -37,7 +37,7 @@ public class Analytics : MonoBehaviour {
 	}
 
 	
-	public static void LogEvent(string e ,string name,int value=0)
+	public static void LogEvent(string eventName ,string name,int value=0)
 	{
 		if (valid ()) {
 			try{
@@ -48,18 +48,18 @@ public class Analytics : MonoBehaviour {
 				if (value <= 0) {
 					l = new Parameter []{ new Parameter (FirebaseAnalytics.ParameterItemName, name),new Parameter(FirebaseAnalytics.ParameterQuantity,1)};
 				}
-				FirebaseAnalytics.LogEvent (e,l);
+				FirebaseAnalytics.LogEvent (eventName,l);
 			}catch (Exception ex) {
 				
 			}
-			UnityEngine.Analytics.Analytics.CustomEvent (e, new Dictionary<string, object> {
+			UnityEngine.Analytics.Analytics.CustomEvent (eventName, new Dictionary<string, object> {
 				{ "name", name },
 				{ "value", value }
 			});
 			}
 	}
 
-	public static void LogEventFloat(string e ,string name,float value=0f)
+	public static void LogEventFloat(string eventName ,string name,float value=0f)
 	{
 		if (valid ()) {
 			try{
@@ -70,18 +70,18 @@ public class Analytics : MonoBehaviour {
 				if (value <= 0) {
 					l = new Parameter [] { new Parameter (FirebaseAnalytics.ParameterItemName, name),new Parameter(FirebaseAnalytics.ParameterQuantity,1)};
 				}
-				FirebaseAnalytics.LogEvent (e,l);
+				FirebaseAnalytics.LogEvent (eventName,l);
 			}catch( Exception ex) {
 				
 			}
-			UnityEngine.Analytics.Analytics.CustomEvent (e, new Dictionary<string, object> {
+			UnityEngine.Analytics.Analytics.CustomEvent (eventName, new Dictionary<string, object> {
 				{ "name", name },
 				{ "value", value }
 			});
 		}
 	}
 
-	public static void LogEvent(string e ,string category,string name,int value=0)
+	public static void LogEvent(string eventName ,string category,string name,int value=0)
 	{
 		if (valid ()) {
 			try{
@@ -92,11 +92,11 @@ public class Analytics : MonoBehaviour {
 				if (value <= 0) {
 					l = new Parameter [] { new Parameter (FirebaseAnalytics.ParameterItemName, name),new Parameter(FirebaseAnalytics.ParameterItemCategory, category),new Parameter(FirebaseAnalytics.ParameterQuantity,1)};
 				}
-				FirebaseAnalytics.LogEvent (e,l);
+				FirebaseAnalytics.LogEvent (eventName,l);
 			}catch( Exception ex) {
 				
 			}
-			UnityEngine.Analytics.Analytics.CustomEvent (e, new Dictionary<string, object> {
+			UnityEngine.Analytics.Analytics.CustomEvent (eventName, new Dictionary<string, object> {
 				{ "name", name },
 				{ "category", category },
 				{ "value", value }
@@ -234,16 +234,16 @@ public class Analytics : MonoBehaviour {
 			}
 	}
 
-	public static void LogScreen (string a)
+	public static void LogScreen (string screenName)
 	{
 		if (valid ()) {
 			try{
-				FirebaseAnalytics.SetCurrentScreen(a,null);
+				FirebaseAnalytics.SetCurrentScreen(screenName,null);
 			}catch(Exception e) {
 				
 			}
 			UnityEngine.Analytics.Analytics.CustomEvent("Screen", new Dictionary<string, object> {
-				{ "name", a }
+				{ "name", screenName }
 			});
 			}
 	}
@@ -261,8 +261,8 @@ public class Analytics : MonoBehaviour {
 	/// <summary>
 	/// This is sent as an "Exception" event with the message as the item name.
 	/// </summary>
-	public static void LogException (string a, bool b)
+	public static void LogException (string message, bool b)
 	{
-		LogEvent ("Exception", a);
+		LogEvent ("Exception", message);
 	}
 }

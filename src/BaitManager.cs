@@ -11,7 +11,7 @@ public class BaitManager : MonoBehaviour {
 	public Text timeText;
 	public Image image;
 	private BaitValues actual;
-	private DateTime t0;
+	private DateTime endTime;
 	private static BaitManager instance;
 	void Awake()
 	{
@@ -23,9 +23,9 @@ public class BaitManager : MonoBehaviour {
 	{
 		if (actual != null) {
 			// This is the time left until the end time. For example, 90 s left shows "1:30".
-			TimeSpan t1=(t0.Subtract(DateTime.Now));
-			timeText.text = t1.Minutes+":"+t1.Seconds.ToString("00");
-			if(t1.TotalSeconds<=0)
+			TimeSpan timeLeft=(endTime.Subtract(DateTime.Now));
+			timeText.text = timeLeft.Minutes+":"+timeLeft.Seconds.ToString("00");
+			if(timeLeft.TotalSeconds<=0)
 			{
 				actual=null;
 				view.gameObject.SetActive (false);
@@ -43,7 +43,7 @@ public class BaitManager : MonoBehaviour {
 		instance.actual = ItemsAttrs.get (name).o.GetComponent<BaitValues> ();
 		// The end time is on the wall clock, so the countdown keeps running while the game is
 		// paused.
-		instance.t0=DateTime.Now.Add(TimeSpan.FromSeconds(instance.actual.duration));
+		instance.endTime=DateTime.Now.Add(TimeSpan.FromSeconds(instance.actual.duration));
 		instance.image.sprite = ItemsAttrs.get (name).spriteUI;
 		instance.view.gameObject.SetActive (true);
 		// Types 0 to 3 map to rarity names for analytics. Any other type logs nothing here.

@@ -24,12 +24,12 @@ public class ClassViewManager : MonoBehaviour {
 	public void show()
 	{
 		screen.SetActive (true);
-		Rank r1=Stars.instance.getRank ();
+		Rank rank=Stars.instance.getRank ();
 		minText.text = "0";
-		maxText.text = r1.maxStars.ToString();
+		maxText.text = rank.maxStars.ToString();
 		fillText.text = Stars.instance.stars.ToString ();
 		// For example, with maxStars 100 and 40 stars, the bar shows 40 filled and 60 empty.
-		emptyText.text = (r1.maxStars - Stars.instance.stars).ToString ();
+		emptyText.text = (rank.maxStars - Stars.instance.stars).ToString ();
 		Vector2 size = fillBar.parent.GetComponent<RectTransform> ().rect.size;
 		// The fill width is getPercent times the parent's width, e.g. 0.4 × 300 = 120.
 		fillBar.GetComponent<LayoutElement> ().preferredWidth = Stars.instance.getPercent()*size.x;

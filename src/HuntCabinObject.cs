@@ -19,8 +19,8 @@ public class HuntCabinObject : MonoBehaviour {
 
     Animator anim;
     List<string> monsters = new List<string>();
-    int i0 = -1;
-    int j0 = -1;
+    int lastI = -1;
+    int lastJ = -1;
 
 	public System.DateTime t;
     float speed;
@@ -30,8 +30,8 @@ public class HuntCabinObject : MonoBehaviour {
         // The animator comes from the first rotation's visual.
         anim = o.rotations[0].o.GetComponentInChildren<Animator>();
         updateSpeed();
-        i0 = o.i;
-        j0 = o.j;
+        lastI = o.i;
+        lastJ = o.j;
 		t = System.DateTime.Now;
     }
 
@@ -53,14 +53,14 @@ public class HuntCabinObject : MonoBehaviour {
     public void Update() {
 		float f = getBarFill();
 		// Moving the trap restarts its timer and recomputes which monsters its new area can catch.
-		if (i0 != o.i || j0 != o.j) {
+		if (lastI != o.i || lastJ != o.j) {
 			t = System.DateTime.Now;
 			updateSpeed();
 		} else if (anim != null) {
 			anim.SetBool("Idle", f >= 1f);
 		}
-        i0 = o.i;
-        j0 = o.j;
+        lastI = o.i;
+        lastJ = o.j;
     }
 
     void updateSpeed() {

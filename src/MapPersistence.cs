@@ -21,15 +21,15 @@ public class MapPersistence : SaveLoad
 		System.Collections.Generic.List<TileObject> tiles = map.getObjects ();
 		// The count is taken first so n matches the records written below, which are numbered with
 		// j so that the indices have no gaps.
-		int nS = 0;
+		int savedCount = 0;
 		for (int i = 0; i < tiles.Count; i++) 
 		{
 			if(tiles[i].canSave)
-				nS++;
+				savedCount++;
 		}
 		
 		SecurePrefs.instance.disableUpload();
-		SecurePrefs.instance.set(preName+".n=", nS);
+		SecurePrefs.instance.set(preName+".n=", savedCount);
 		int j = 0;
 		for(int i = 0; i < tiles.Count; i++)
 		{

@@ -63,14 +63,14 @@ public class MapScreen : MonoBehaviour
 
         // Cabin panel is offered only in single player and outside the social view, and only while
         // at least one listed cabin item is owned.
-        bool hc = false;
+        bool showCabins = false;
         if (!multiplayer && !MultiplayerSocial.instance.isView())
         {
             foreach (var h in huntCabinNames)
             {
                 if (ItemsAttrs.get(h).count > 0)
                 {
-                    hc = true;
+                    showCabins = true;
                     break;
                 }
 
@@ -80,7 +80,7 @@ public class MapScreen : MonoBehaviour
         // Needs more than one available weapon, so a single weapon gives nothing to choose.
         bool weapons = Globals.weapons.countAvailable() > 1 && !MultiplayerSocial.instance.isView();
 
-        bool baitsv = false;
+        bool showBaits = false;
 
         if (!MultiplayerSocial.instance.isView())
         {
@@ -88,7 +88,7 @@ public class MapScreen : MonoBehaviour
             {
                 if (ItemsAttrs.get(h).count > 0)
                 {
-                    baitsv = true;
+                    showBaits = true;
                     break;
                 }
             }
@@ -96,25 +96,25 @@ public class MapScreen : MonoBehaviour
         
         // Drops back to mode 0 if the panel that was open has nothing left to show, e.g. the last
         // bait was used up.
-        if (mode == 1 && !hc)
+        if (mode == 1 && !showCabins)
             mode = 0;
         
         if (mode == 2 && !weapons)
             mode = 0;
 
-        if (mode == 3 && !baitsv)
+        if (mode == 3 && !showBaits)
             mode = 0;
 
         // Each SetActive is guarded by a compare so the per-frame pass only touches objects whose
         // state really changes.
-        if (cabinsButton.activeSelf != hc)
-            cabinsButton.SetActive(hc);
+        if (cabinsButton.activeSelf != showCabins)
+            cabinsButton.SetActive(showCabins);
 
         if (weaponsButton.activeSelf != weapons)
             weaponsButton.SetActive(weapons);
 
-        if (baitsButton.activeSelf != baitsv)
-            baitsButton.SetActive(baitsv);
+        if (baitsButton.activeSelf != showBaits)
+            baitsButton.SetActive(showBaits);
         
 
         if (mode == 0)
@@ -136,8 +136,8 @@ public class MapScreen : MonoBehaviour
 
         if (mode == 1)
         {
-            if (cabinsView.activeSelf != hc)
-                cabinsView.SetActive(hc);
+            if (cabinsView.activeSelf != showCabins)
+                cabinsView.SetActive(showCabins);
 
             if (weaponsView.activeSelf)
                 weaponsView.SetActive(false);
@@ -177,8 +177,8 @@ public class MapScreen : MonoBehaviour
             if (weaponsView.activeSelf)
                 weaponsView.SetActive(false);
 
-            if (baitsView.activeSelf != baitsv)
-                baitsView.SetActive(baitsv);
+            if (baitsView.activeSelf != showBaits)
+                baitsView.SetActive(showBaits);
 
             if (buttons.activeSelf)
                 buttons.SetActive(false);

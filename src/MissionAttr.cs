@@ -233,7 +233,7 @@ public class MissionAttrs
 			}
 		}
 
-		List <string> listaa = new List <string> ();
+		List <string> usedNames = new List <string> ();
 
 		for(int i = 0; i < n; i++)
 		{
@@ -241,12 +241,12 @@ public class MissionAttrs
 
 			MonsterValues _monster = MonsterAttrs.getRandomMonster (2, 4);
 			// Rerolls until the monster is new, so each monster appears once in the quest.
-			while (listaa.Contains (_monster.name))
+			while (usedNames.Contains (_monster.name))
 			{
 				_monster = MonsterAttrs.getRandomMonster (2, 4);
 				MonoBehaviour.print ("Duplicate Monster: " + _monster.name);
 			}
-			listaa.Add (_monster.name);
+			usedNames.Add (_monster.name);
 
             int v = MonsterAttrs.getRarity(_monster.rarity).value;
             mission.monsters[i].name = _monster.name;

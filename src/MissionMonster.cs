@@ -31,12 +31,12 @@ public class MissionMonster : MonoBehaviour
         image.sprite = MonsterAttrs.get(attr.name).sprite;
 
         // Required minus caught, e.g. 5 required and 3 caught leaves 2.
-        int q = attr.quantity - MonsterAttrs.get(attr.name).quantity;
+        int remaining = attr.quantity - MonsterAttrs.get(attr.name).quantity;
 
-        check.SetActive(q <= 0);
-        quantity.SetActive(q > 0);
+        check.SetActive(remaining <= 0);
+        quantity.SetActive(remaining > 0);
 
-        quantityText.text = q.ToString();
+        quantityText.text = remaining.ToString();
 
     }
 }

@@ -150,10 +150,10 @@ public class MonsterCatchManager : MonoBehaviour {
 		MonsterValues a = MonsterAttrs.get (monsterName);
 		// Both bars start at the midpoint of the overlap of the weapon and creature ranges.
 		// Example: weapon 2..8 and creature 4..10 give 6.
-		int m =  Mathf.Max ( getWeaponMinNumber (), a.minNumber);
-		int M =  Mathf.Min (getWeaponMaxNumber (), a.maxNumber);
-		battleYouBar.play ((m + M) * 0.5f, -1);
-		battleMonsterBar.play ((m + M) * 0.5f, 1);
+		int overlapMin =  Mathf.Max ( getWeaponMinNumber (), a.minNumber);
+		int overlapMax =  Mathf.Min (getWeaponMaxNumber (), a.maxNumber);
+		battleYouBar.play ((overlapMin + overlapMax) * 0.5f, -1);
+		battleMonsterBar.play ((overlapMin + overlapMax) * 0.5f, 1);
 		battleValue.play ();
 	}
 

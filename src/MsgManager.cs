@@ -7,7 +7,7 @@ public class MsgManager : MonoBehaviour {
 	public Text text;
 	public AudioSource sound;
 
-	GameObject obj;
+	GameObject target;
     
 	private static MsgManager m;
 
@@ -22,20 +22,20 @@ public class MsgManager : MonoBehaviour {
 		m.sound.enabled = playSound;
 	}
 
-	public static void show(string text, GameObject obj)
+	public static void show(string text, GameObject target)
 	{
 		m.screen.SetActive(true);
 		m.text.text = text;
-		m.obj = obj;
+		m.target = target;
 	}
 
 	public void hide()
 	{
 		screen.SetActive(false);
-		if(m.obj != null)
+		if(m.target != null)
 		{
-			m.obj.SendMessage("Ok");
-			m.obj = null;
+			m.target.SendMessage("Ok");
+			m.target = null;
 		}
 	}
 	public static void forceHide(){

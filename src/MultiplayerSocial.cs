@@ -576,9 +576,9 @@ public class MultiplayerSocial : MonoBehaviour{
 
             item.data = new List<PlayerInfo>();
 
-            int size2 = SecurePrefs.instance.getInt("cache " + i + ".n=");
+            int playerCount = SecurePrefs.instance.getInt("cache " + i + ".n=");
 
-            for(int j = 0; j < size2; j++){
+            for(int j = 0; j < playerCount; j++){
                 PlayerInfo info = new PlayerInfo();
 
                 info.uid = SecurePrefs.instance.getString("cache " + i + "," + j + ".uid=");

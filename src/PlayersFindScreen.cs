@@ -88,12 +88,12 @@ public class PlayersFindScreen : MonoBehaviour
 
             foreach (var p in players)
             {
-                var i = Instantiate(itemBase.gameObject).GetComponent<DataCloudItem>();
+                var item = Instantiate(itemBase.gameObject).GetComponent<DataCloudItem>();
 
-                i.build(p);
-                i.transform.SetParent(contentArea, false);
-                i.transform.localScale = Vector3.one;
-                i.gameObject.SetActive(true);
+                item.build(p);
+                item.transform.SetParent(contentArea, false);
+                item.transform.localScale = Vector3.one;
+                item.gameObject.SetActive(true);
             }
 
             finished[0] = false;

@@ -37,15 +37,15 @@ public class RouletteScreen : MonoBehaviour
     {
         moneyView.Build(false, value);
 
-        r0 = roulette.transform.localRotation;
+        startRotation = roulette.transform.localRotation;
 
-        videoT0 = -9999;
+        lastVideoTime = -9999;
 
     }
 
     float rotation;
-    float videoT0;
-    Quaternion r0;
+    float lastVideoTime;
+    Quaternion startRotation;
     // Update is called once per frame
     void Update()
     {
@@ -99,7 +99,7 @@ public class RouletteScreen : MonoBehaviour
                 rotation -= speed;
                 // Rotation is rebuilt from the starting pose each frame so the angle does not
                 // drift.
-                roulette.transform.localRotation = r0;
+                roulette.transform.localRotation = startRotation;
                 roulette.transform.Rotate(Vector3.forward, rotation);
             }
         }
@@ -146,9 +146,9 @@ public class RouletteScreen : MonoBehaviour
     public void video()
     {
 
-        // An ad spin is allowed once per 120 unscaled seconds; videoT0 starts at -9999 so the
+        // An ad spin is allowed once per 120 unscaled seconds; lastVideoTime starts at -9999 so the
         // first is open.
-        if (Time.unscaledTime - videoT0 < 120)
+        if (Time.unscaledTime - lastVideoTime < 120)
         {
             MsgManager.show(TextLang.get("video_wait"), true);
         }
@@ -166,7 +166,7 @@ public class RouletteScreen : MonoBehaviour
         Analytics.LogEvent("Roulette", "Watch_Video", 0);
 
         SocialController.instance.sendEvent("EVENT_ID_ROULETTE_VIDEO", 1);
-        videoT0 = Time.unscaledTime;
+        lastVideoTime = Time.unscaledTime;
         startRoll();
     }
 
@@ -180,7 +180,7 @@ public class RouletteScreen : MonoBehaviour
         r.finish = true;
         r.rotation = 0;
         r.buttons.SetActive(true);
-        r.roulette.transform.localRotation = r.r0;
+        r.roulette.transform.localRotation = r.startRotation;
 
         MapScreen.hideButtons();
     }

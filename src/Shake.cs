@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class Shake : MonoBehaviour
 {
-    Quaternion r0 = Quaternion.identity;
+    Quaternion restRotation = Quaternion.identity;
 
     float intensity;
     float frequency;
@@ -26,7 +26,7 @@ public class Shake : MonoBehaviour
 
         if (t < duration)
         {
-            transform.rotation = r0;
+            transform.rotation = restRotation;
             // The swing is intensity times 22.5 degrees, shrinking linearly to 0 at the end.
             transform.Rotate(Vector3.forward, Mathf.Sin(t * frequency) * intensity * 22.5f * (1 - (t / duration)), Space.Self);
         }
@@ -40,7 +40,7 @@ public class Shake : MonoBehaviour
 
         t = 0;
 
-        transform.rotation = r0;
+        transform.rotation = restRotation;
     }
 
     /// <summary>
@@ -50,10 +50,10 @@ public class Shake : MonoBehaviour
     {
         if (!started)
         {
-            r0 = transform.rotation;
+            restRotation = transform.rotation;
             started = true;
         }
-        transform.rotation = r0;
+        transform.rotation = restRotation;
         t = duration;
     }
 

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 public class Transition : MonoBehaviour {
 
 	private static Transition t;
-	static GameObject a;
-	static GameObject b;
+	static GameObject previous;
+	static GameObject current;
 
 	/// <summary>
 	/// The single instance registers itself and starts hidden; the static methods rely on it.
@@ -17,7 +17,7 @@ public class Transition : MonoBehaviour {
 	}
 
 	public static void start(GameObject b){
-		Transition.b = b;
+		current = b;
 		b.SetActive(true);
 	}
 	
@@ -26,41 +26,41 @@ public class Transition : MonoBehaviour {
 	/// </summary>
 	public static bool Play(GameObject b){
 		if(t.gameObject.activeSelf){
-			if(a!=null && a.activeSelf){
-				a.SetActive(false);
+			if(previous!=null && previous.activeSelf){
+				previous.SetActive(false);
 			}
-			if(Transition.b!=null && Transition.b.activeSelf){
-				Transition.b.SetActive(false);
+			if(current!=null && current.activeSelf){
+				current.SetActive(false);
 			}
 			t.gameObject.SetActive(false);
 		}
-		// The current screen becomes a and stays visible; the new one is hidden until enter()
+		// The current screen becomes previous and stays visible; the new one is hidden until enter()
 		// runs.
-		a = Transition.b;
-		Transition.b = b;
-		if(a!=null && !a.activeSelf){
-			a.SetActive(true);
+		previous = current;
+		current = b;
+		if(previous!=null && !previous.activeSelf){
+			previous.SetActive(true);
 		}
-		if(Transition.b!=null && Transition.b.activeSelf){
-			Transition.b.SetActive(false);
+		if(current!=null && current.activeSelf){
+			current.SetActive(false);
 		}
 		t.gameObject.SetActive(true);
 		return true;
 	}
 
 	public static GameObject actual(){
-		return b;
+		return current;
 	}
 
 	public void exit(){
-		if(a!=null){
-			a.SetActive(false);
+		if(previous!=null){
+			previous.SetActive(false);
 		}
 	}
 
 	public void enter(){
-		if(b!=null){
-			b.SetActive(true);
+		if(current!=null){
+			current.SetActive(true);
 		}
 	}
 

@@ -47,7 +47,7 @@ public class TutorialManager : SaveLoad {
 	Vector3 startPos;
 	Vector2 startSize;
 	float time;
-	float at;
+	float arrowTime;
 	bool loaded;
 
 	void Awake () {
@@ -96,7 +96,7 @@ public class TutorialManager : SaveLoad {
 				time += Time.unscaledDeltaTime;
 				if (time > delay && actual < steps.Length) {
 					screen.SetActive(true);
-					at = 0;
+					arrowTime = 0;
 					foreach (Selectable b in buttons) {
 						if (b != null) {
 							b.interactable = true;
@@ -110,8 +110,8 @@ public class TutorialManager : SaveLoad {
 		Step step = steps[actual];
 
 		text.text = step.text.get();
-		at += Time.unscaledDeltaTime;
-		if(at > arrowDelay && step.arrow != null && !step.arrow.activeSelf) {
+		arrowTime += Time.unscaledDeltaTime;
+		if(arrowTime > arrowDelay && step.arrow != null && !step.arrow.activeSelf) {
 			step.arrow.SetActive(true);
 		}
 		// Disables every button except the step's allowed object and the tutorial's own, once per

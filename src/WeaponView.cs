@@ -15,28 +15,28 @@ public class WeaponView : MonoBehaviour {
 	void Start () {
 	}
 	
-	public void Build(Weapon r){
-		image.sprite = r.sprite;
+	public void Build(Weapon weapon){
+		image.sprite = weapon.sprite;
 		if(nameText != null){
-			nameText.text = TextLang.get(r.showName);
+			nameText.text = TextLang.get(weapon.showName);
 		}
 		if(dayText!=null){
-			dayText.text = r.dayMin+"-"+r.dayMax;
+			dayText.text = weapon.dayMin+"-"+weapon.dayMax;
 			// Only the maxima are compared. Day 3-8 against night 2-10 marks day bad and night
 			// good; equal maxima use normalColor.
-			if(r.dayMax<r.nightMax){
+			if(weapon.dayMax<weapon.nightMax){
 				dayText.color = badColor;
-			}else if(r.dayMax>r.nightMax){
+			}else if(weapon.dayMax>weapon.nightMax){
 				dayText.color = goodColor;
 			}else{
 				dayText.color = normalColor;
 			}
 		}
 		if(nightText!=null){
-			nightText.text = r.nightMin+"-"+r.nightMax;
-			if(r.nightMax<r.dayMax){
+			nightText.text = weapon.nightMin+"-"+weapon.nightMax;
+			if(weapon.nightMax<weapon.dayMax){
 				nightText.color = badColor;
-			}else if(r.nightMax>r.dayMax){
+			}else if(weapon.nightMax>weapon.dayMax){
 				nightText.color = goodColor;
 			}else{
 				nightText.color = normalColor;
