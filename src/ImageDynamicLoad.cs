@@ -20,7 +20,7 @@ public class ImageDynamicLoad : MonoBehaviour {
 	private static float freeDelay = 10;
 	private static float lastFreeTime;
 	
-	private RectTransform r;
+	private RectTransform viewport;
 	private Sprite lastSprite;
 	private bool _loaded;
 
@@ -31,7 +31,7 @@ public class ImageDynamicLoad : MonoBehaviour {
 		Image i = GetComponent<Image>();
 		ScrollRect s = GetComponentInParent<ScrollRect>();
 		if(s != null){
-			r = s.viewport;
+			viewport = s.viewport;
 		}
 		if(lastSprite != i.sprite){
 			reload();
@@ -65,14 +65,14 @@ public class ImageDynamicLoad : MonoBehaviour {
 		
 		// Grows the viewport rect by the image's size so that partly visible images still count as
 		// inside.
-		if(r != null){
-			rec = r.rect;
+		if(viewport != null){
+			rec = viewport.rect;
 			rec.width += rt.rect.width;
 			rec.height += rt.rect.height;
 			rec.center -= rt.rect.size * 0.5f;
 		}
 
-		if(fixedPos || r == null || rec.Contains (r.InverseTransformPoint (rt.position))){
+		if(fixedPos || viewport == null || rec.Contains (viewport.InverseTransformPoint (rt.position))){
 			if(loading == null){
 				print("Loading: " + src);
 				loading = ImageRequestManager.instance.Load(src);

@@ -51,7 +51,7 @@ public class LendaryMonsterGenerator : MonoBehaviour {
 
                 // Up to 101 random points are tried, but a spot is accepted only if found within
                 // 25 tries.
-                int r = 0;
+                int tries = 0;
                 Bounds bounds = MainCamera.getVisibleArea();
                 Vector2 target = bounds.center;
                 int i, j;
@@ -59,8 +59,8 @@ public class LendaryMonsterGenerator : MonoBehaviour {
                     target = (Vector2)bounds.min + bounds.size.x * Vector2.right * Random.value + bounds.size.y * Vector2.up * Random.value;
                     objects.tileMap.pointToTile(target, out i, out j);
                 }
-                while (!objects.validObject(lendary, i, j, 0) && r++ < 100);
-                if (r < 25 && objects.validObject(lendary, i, j, 0))
+                while (!objects.validObject(lendary, i, j, 0) && tries++ < 100);
+                if (tries < 25 && objects.validObject(lendary, i, j, 0))
                 {
                     // Instantiate on a component clones its whole GameObject.
                     TileObject o = Instantiate(lendary).GetComponent<TileObject>();

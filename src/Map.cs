@@ -24,14 +24,14 @@ public class Map : MonoBehaviour {
             if (!MultiplayerBattleManager.instance.active && !MultiplayerSocial.instance.isView() && attr != null) {
                 int i = Random.Range(0, objects.tileMap.lines);
                 int j = Random.Range(0, objects.tileMap.cols);
-                int r = 0;
-                while (!objects.validObject(ContainerManager.getContainerBase(), i, j, 0) && r++ < 99) {
+                int tries = 0;
+                while (!objects.validObject(ContainerManager.getContainerBase(), i, j, 0) && tries++ < 99) {
                     i = Random.Range(0, objects.tileMap.lines);
                     j = Random.Range(0, objects.tileMap.cols);
                 }
 
                 // If no free cell is found after 100 tries the reward is dropped.
-                if(r < 100) {
+                if(tries < 100) {
                     TileObject tile = Instantiate(ContainerManager.getContainerBase()).GetComponent<TileObject>();
 
                     objects.placeObject(tile, i, j, 0);

@@ -23,7 +23,7 @@ public class MonsterJumpGenerator : MonoBehaviour {
 		if(time > delay) {
 			Bounds bounds = MainCamera.getVisibleArea();
 			Vector2 target = bounds.center;
-			int r = 0;
+			int tries = 0;
 			int i, j;
 			string name = string.Empty;
 			TileObject tile = null;
@@ -41,11 +41,11 @@ public class MonsterJumpGenerator : MonoBehaviour {
 				tile = MonsterAttrs.get(name).tile;
 				tile = (tile == null) ? monsterBase : tile;
 			}
-			while (!objects.validObject(tile, i, j, 0) && r++ < 100);
+			while (!objects.validObject(tile, i, j, 0) && tries++ < 100);
 
 			// Only a placement found within the first 25 tries is used; otherwise this cycle is
 			// skipped and the timer still resets.
-			if (r < 25 && objects.validObject(tile, i, j, 0)) {
+			if (tries < 25 && objects.validObject(tile, i, j, 0)) {
 				TileObject o = Instantiate(tile.gameObject).GetComponent<TileObject>();
 
 				objects.placeObject(o, i, j, 0);

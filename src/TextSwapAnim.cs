@@ -108,23 +108,23 @@ public class TextSwapAnim : MonoBehaviour {
 	/// </summary>
 	Text getFree () {
 		float min = texts[0].color.a;
-		Text t = texts[0];
-		foreach (Text T in texts) {
-			if (!T.gameObject.activeSelf) return T;
-			if (T.color.a < min) {
-				min = T.color.a;
-				t = T;
+		Text mostFaded = texts[0];
+		foreach (Text ghost in texts) {
+			if (!ghost.gameObject.activeSelf) return ghost;
+			if (ghost.color.a < min) {
+				min = ghost.color.a;
+				mostFaded = ghost;
 			}
 		}
-		return t;
+		return mostFaded;
 	}
 	
-	void blur (Text t) {
-		Text n = getFree ();
-		n.transform.position = t.transform.position;
-		n.transform.localScale = t.transform.localScale;
-		n.color = t.color;
-		n.text = t.text;
-		n.gameObject.SetActive (true);
+	void blur (Text source) {
+		Text ghost = getFree ();
+		ghost.transform.position = source.transform.position;
+		ghost.transform.localScale = source.transform.localScale;
+		ghost.color = source.color;
+		ghost.text = source.text;
+		ghost.gameObject.SetActive (true);
 	}
 }
